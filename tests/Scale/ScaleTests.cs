@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Melvania.ScaleLib;
+using Melvania.ScaleLib.Scale;
+using Xunit;
+
+namespace SimplePacking.Tests.Scale
+{
+	public class ScaleTests
+	{
+		private static WeightInfo WaitForWeight(IScale scale)
+		{
+			for (var i = 0; i < 50; i++)
+			{
+				var weight = scale.GetWeightInfo();
+				if (weight != null) return weight;
+				Thread.Sleep(100);
+			}
+			return null;
+		}
+
+		[Fact]
+		public void EmulatorThroughReceiverPutsOnAPortionAndTakesItOff()
+		{
+			var readings = new List<WeightInfo>();
+			var receiver = new ScaleWeightReceiver();
+			receiver.WeightChanged += (s, e) => { lock (readings) readings.Add(e.WeightInfo); };
+			receiver.ScaleId = Melvania.ScaleLib.ScalePlugins.Emulator.Scale.EmulatorId.ToString();
+			try
+			{
+				var deadline = DateTime.Now.AddSeconds(15);
+				while (DateTime.Now < deadline)
+				{
+					lock (readings)
+						if (readings.Count(r => r.Weight == 0) >= 2 && readings.Any(r => r.Weight > 0 && r.StableState == StableState.Stable)) break;
+					Thread.Sleep(100);
+				}
+			}
+			finally { receiver.Stop(); }
+
+			lock (readings)
+			{
+				var stable = readings.FindIndex(r => r.Weight > 0 && r.StableState == StableState.Stable);
+				Assert.True(stable > 0);
+				Assert.Equal(StableState.Unstable, readings[stable - 1].StableState);
+				Assert.Contains(readings.Skip(stable), r => r.Weight == 0);
+				Assert.All(readings, r => Assert.Equal(WeightUnit.kg, r.WeightUnit));
+			}
+		}
+
+		[Fact]
+		public void ShtrihPrintReadsTheWeightReplyAndRefusesAnotherCode()
+		{
+			foreach (var (code, expected) in new[] { ((byte)0x3A, 1.5m), ((byte)0x3B, (decimal?)null) })
+			{
+				var scale = new Melvania.ScaleLib.ScalePlugins.ShtrihPrint.Scale();
+				scale.SetStream(new DeviceStream(request =>
+					request[0] == 0x05 ? new byte[] { 0x15 }
+					: request.Length == 8 ? new byte[] { 0x06, 0x02, 0x08, code, 0x00, 0x10, 0xDC, 0x05, 0, 0, 0, 0 }
+					: null));
+				try
+				{
+					var weight = WaitForWeight(scale);
+					Assert.Equal(expected, weight?.Weight);
+					if (weight != null)
+					{
+						Assert.Equal(StableState.Stable, weight.StableState);
+						Assert.Equal(WeightUnit.kg, weight.WeightUnit);
+					}
+				}
+				finally { scale.SetStream(null); }
+			}
+		}
+
+		[Fact]
+		public void TensoMReadsBcdWithDecimalsSignAndStability()
+		{
+			var scale = new Melvania.ScaleLib.ScalePlugins.Tenso_M.Scale();
+			scale.SetStream(new DeviceStream(request => new byte[] { 0xFF, 0x01, 0xC2, 0x45, 0x23, 0x01, 0x8B, 0x00 }));
+			var weight = WaitForWeight(scale);
+			scale.SetStream(null);
+			Assert.Equal(-12.345m, weight.Weight);
+			Assert.Equal(StableState.Stable, weight.StableState);
+			Assert.Equal(WeightUnit.kg, weight.WeightUnit);
+
+			scale = new Melvania.ScaleLib.ScalePlugins.Tenso_M.Scale();
+			scale.SetStream(new DeviceStream(request => new byte[] { 0x00, 0x01, 0xC2, 0x45, 0x23, 0x01, 0x03 }));
+			Thread.Sleep(1000);
+			Assert.Null(scale.GetWeightInfo());
+			scale.SetStream(null);
+		}
+
+		[Fact]
+		public void VishayTakesTheLargerFieldAndRefusesAMalformedLine()
+		{
+			var scale = new Melvania.ScaleLib.ScalePlugins.VISHAY_VT200_220.Scale();
+			scale.SetStream(new DeviceStream(null, Encoding.ASCII.GetBytes("2+001.25 0-003.50\r\n")));
+			var weight = WaitForWeight(scale);
+			scale.SetStream(null);
+			Assert.Equal(1.25m, weight.Weight);
+			Assert.Equal(WeightType.Net, weight.WeightType);
+			Assert.Equal(StableState.Stable, weight.StableState);
+			Assert.Equal(WeightUnit.kg, weight.WeightUnit);
+
+			scale = new Melvania.ScaleLib.ScalePlugins.VISHAY_VT200_220.Scale();
+			scale.SetStream(new DeviceStream(null, Encoding.ASCII.GetBytes("garbage\r\n")));
+			Thread.Sleep(500);
+			Assert.Null(scale.GetWeightInfo());
+			scale.SetStream(null);
+		}
+
+		[Fact]
+		public void EnumeratorOffersThePluginsAndFindsThemById()
+		{
+			var ids = ScaleEnumerator.Enumerate().Select(s => s.Id).ToList();
+			Assert.Contains(Melvania.ScaleLib.ScalePlugins.Emulator.Scale.EmulatorId, ids);
+			Assert.Contains(Melvania.ScaleLib.ScalePlugins.Tenso_M.Scale.Guid, ids);
+			Assert.Contains(Melvania.ScaleLib.ScalePlugins.VISHAY_VT200_220.Scale.Guid, ids);
+			Assert.Contains(new Melvania.ScaleLib.ScalePlugins.ShtrihPrint.Scale().Id, ids);
+			Assert.Equal(4, ids.Count);
+
+			Assert.Null(ScaleEnumerator.GetScaleById((string)null));
+			Assert.Null(ScaleEnumerator.GetScaleById(""));
+			Assert.Null(ScaleEnumerator.GetScaleById(Guid.NewGuid().ToString()));
+			Assert.Equal("Тензо-М", ScaleEnumerator.GetScaleById(Melvania.ScaleLib.ScalePlugins.Tenso_M.Scale.Guid.ToString()).GetFriendlyName());
+		}
+
+		[Fact]
+		public void WeightInfoEqualityIgnoresRevision()
+		{
+			var a = new WeightInfo(1.2m, StableState.Stable) { Revision = 1 };
+			Assert.True(a.Equals(new WeightInfo(1.2m, StableState.Stable) { Revision = 2 }));
+			Assert.False(a.Equals(new WeightInfo(1.2m, StableState.Unstable)));
+			Assert.False(a.Equals(null));
+			Assert.Throws<InvalidCastException>(() => a.Equals("1.2"));
+		}
+
+		[Fact]
+		public void VariableInfoDecodesAfterTheSixByteHeader()
+		{
+			var record = new byte[] { 9, 9, 9, 9, 9, 9, 3, 2, 24, 0, 4, 13, 5, 9 };
+			Assert.Equal(35, new VariableInfo(0, 2, typeof(int)).GetValue(record));
+			Assert.Equal(new DateTime(2024, 1, 5, 13, 5, 9), new VariableInfo(2, 6, typeof(DateTime)).GetValue(record));
+			Assert.Throws<IndexOutOfRangeException>(() => new VariableInfo(2, 7, typeof(int)).GetValue(record));
+		}
+	}
+}
