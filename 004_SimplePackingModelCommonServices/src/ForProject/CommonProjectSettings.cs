@@ -1,0 +1,6 @@
+namespace SimplePacking.Model.Common.Services.ForProject
+{
+    public class CommonProjectSettings
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimplePacking.Model.Common.Services.HonestSign
+{
+    public class HonestSignProductGroup
+    {
+    }
+}

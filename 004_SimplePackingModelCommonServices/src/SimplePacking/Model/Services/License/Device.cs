@@ -1,0 +1,6 @@
+namespace SimplePacking.Model.Services.License
+{
+    public class Device
+    {
+    }
+}
