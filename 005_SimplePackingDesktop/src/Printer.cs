@@ -1,5 +1,4 @@
 using Common.Label;
-using Common.Labels.BarcodeLabels;
 
 using DevExpress.XtraDiagram;
 
@@ -12,6 +11,7 @@ using SimplePacking.Model.OperatorWorkplace.Services.Printer;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -65,6 +65,11 @@ namespace SimplePackingDesktop
 
         private string imgFilePath = string.Empty;
 
+        /// <summary>
+        /// The image of the label printed last.
+        /// </summary>
+        public Bitmap LastLabel { get; private set; }
+
         public void CacheLabelTemplate(LabelTemplate2024 labelTemplate)
         {
             // Caching the same template again replaces the stored control.
@@ -76,17 +81,26 @@ namespace SimplePackingDesktop
         /// </summary>
         public async Task<string> PrintAsync(LabelTemplate2024 labelTemplate, int labelCount)
         {
+            m_currentPrinter = labelTemplate.IsPortionTemplate ? m_portionPrinter : labelTemplate.IsBoxTemplate ? m_boxPrinter : m_palletPrinter;
+            if (m_currentPrinter == null)
+                return "Принтер для этикетки «" + labelTemplate.Name + "» не выбран в настройках";
+            if (!_cachedControls.ContainsKey(labelTemplate))
+                CacheLabelTemplate(labelTemplate);
+
             using var labelsStream = new MemoryStream();
             using (var serviceScope = ServiceLocator.ServiceProvider.CreateScope())
             {
                 var printerService = serviceScope.ServiceProvider.GetRequiredService<IPrinterServiceManager>();
 
                 using var cancellationTokenSource = new CancellationTokenSource();
-                // The casts truncate the template size, so a width of 58.9 gives a bitmap 58
-                // pixels wide.
-                using var background = new Bitmap((int)labelTemplate.Width, (int)labelTemplate.Height);
+                // The label's diagram at the printer's DPI, its formulas evaluated now; kept for
+                // RepeatLast and shown by the single mode.
+                using var background = _cachedControls[labelTemplate].ExportToImage();
+                imgFilePath = Path.Combine(Utils.SPDDir, "last_label.png");
+                background.Save(imgFilePath, ImageFormat.Png);
+                LastLabel = new Bitmap(background);
 
-                Result setPrintResult = await printerService.PrintAsync(m_currentPrinter, background, 1, cancellationTokenSource.Token);
+                Result setPrintResult = await printerService.PrintAsync(m_currentPrinter, background, labelCount, cancellationTokenSource.Token);
                 if (setPrintResult.IsFailed)
                 {
                     return setPrintResult.Errors[0].Message;
@@ -136,9 +150,9 @@ namespace SimplePackingDesktop
             {
                 if (item is Common.Labels.TextBoxLabel label)
                 {
-                    // In demo mode a marker is appended to each text box formula, so every printed
-                    // text carries it.
-                    if (_isDemoMode)
+                    // In demo mode a marker is appended to each text box formula, once, so every
+                    // printed text carries it.
+                    if (_isDemoMode && !label.Formula.EndsWith(" + ' ДЕМО'"))
                         label.Formula += " + ' ДЕМО'";
                 }
 

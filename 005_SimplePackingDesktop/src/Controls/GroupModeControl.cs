@@ -6,7 +6,6 @@ using Common;
 using Common.Label;
 
 using DevExpress.XtraEditors;
-using DevExpress.XtraPrinting;
 
 using HonestSign;
 
@@ -686,7 +685,8 @@ namespace SimplePackingDesktop.Controls
 
 					// The counters are decremented only after PrintAsync returns. A failed label
 					// is therefore not counted and is printed again on resume.
-					await this.m_printer.PrintAsync(parameters.LabelTemplate, parameters.NumberOfCopies);
+					string printError = await this.m_printer.PrintAsync(parameters.LabelTemplate, parameters.NumberOfCopies);
+					if (printError.Length > 0) { throw new Exception(printError); }
 
 					// parameters.RequiredLabels drives this loop. m_needToPrintLabels is what the
 					// screen shows, and it seeds the next run after a pause.
@@ -971,7 +971,8 @@ namespace SimplePackingDesktop.Controls
 			try
 			{
 				LabelTemplate2024 label = GetLabel(labelTemplateType);
-				await m_printer.PrintAsync(label, repeats);
+				string printError = await m_printer.PrintAsync(label, repeats);
+				if (printError.Length > 0) { throw new Exception(printError); }
 				isPrinted = true;
 			}
 			catch (PrintException exc)

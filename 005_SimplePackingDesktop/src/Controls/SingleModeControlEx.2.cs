@@ -3,8 +3,6 @@ using DevExpress.XtraEditors.Controls;
 using HonestSign.Controls;
 using Common;
 using Common.WeightProcessors;
-using HonestSign.DataModel;
-using HonestSign.Store;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimplePackingDesktop.Properties;
