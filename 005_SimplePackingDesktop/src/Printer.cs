@@ -127,6 +127,7 @@ namespace SimplePackingDesktop
             // The bitmap keeps the file open until it is disposed, which happens after printing
             // completes.
             using var background = new Bitmap(imgFilePath);
+            background.SetResolution(m_currentPrinter.DPI, m_currentPrinter.DPI);
             await printerService.PrintAsync(m_currentPrinter, background, 1, cancellationTokenSource.Token);
         }
 

@@ -106,7 +106,7 @@ namespace SimplePackingDesktop
 				Program.Project = null;
 				m_project.Text = dialog.FileName;
 				var extractor = new Extractor(dialog.FileName);
-				extractor.Progress += (s, e) => BeginInvoke(new Action(() => m_progress.Value = Math.Min(100, e.Progress)));
+				extractor.Progress += (s, e) => BeginInvoke(new Action(() => m_progress.Value = e.Progress));
 				try
 				{
 					await Task.Run(() => extractor.Extract());

@@ -20,16 +20,17 @@ using Xunit;
 
 namespace SimplePacking.Tests.Services
 {
+	internal class AppData : IApplicationData
+	{
+		public string ConfigDirectory { get; set; }
+		public Version Version => new Version(1, 0);
+		public string LicenseRtf => "";
+		public string CopyRight => "";
+		public string Name => "Tests";
+	}
+
 	public class ServicesTests : IDisposable
 	{
-		private class AppData : IApplicationData
-		{
-			public string ConfigDirectory { get; set; }
-			public Version Version => new Version(1, 0);
-			public string LicenseRtf => "";
-			public string CopyRight => "";
-			public string Name => "Tests";
-		}
 
 		private readonly string m_dir = Path.Combine(Path.GetTempPath(), "services-" + Guid.NewGuid());
 		private readonly ServiceProvider m_provider;

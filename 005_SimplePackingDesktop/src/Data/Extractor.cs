@@ -89,11 +89,16 @@ namespace SimplePackingDesktop.Data
 
                 var total = zipFile.Entries.Sum(x => x.UncompressedSize);
                 long current = 0;
+                long done = 0;
 
                 zipFile.ExtractProgress += (sender, e) =>
                 {
                     e.Cancel = m_abort;
-                    current += e.BytesTransferred;
+                    // BytesTransferred is the current entry's bytes so far, and 0 once it is
+                    // extracted, when its size is added to the bytes done.
+                    if (e.EventType == ZipProgressEventType.Extracting_AfterExtractEntry)
+                        done += e.CurrentEntry.UncompressedSize;
+                    current = done + e.BytesTransferred;
 
                     var progress = current * 100 / total;
 

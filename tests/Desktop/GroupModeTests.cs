@@ -1,0 +1,104 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Common;
+using SimplePackingDesktop;
+using SimplePackingDesktop.Controls;
+using Xunit;
+
+namespace SimplePacking.Tests.Desktop
+{
+	public class GroupModeTests
+	{
+		private static GroupModeControl Start(Form form)
+		{
+			var control = new GroupModeControl { Dock = DockStyle.Fill };
+			form.Controls.Add(control);
+			form.Show();
+			control.Initialize();
+			return control;
+		}
+
+		private static void Print(GroupModeControl control, int labels)
+		{
+			DesktopFixture.Field<NumericUpDown>(control, "nudValue").Value = labels;
+			DesktopFixture.Field<DevExpress.XtraEditors.SimpleButton>(control, "simpleButtonPlayPause").PerformClick();
+		}
+
+		[Fact]
+		public void PrintsLabelsClosingBoxesAndAPalletAndJournalsThem()
+		{
+			DesktopFixture.PrepareProject();
+			File.Delete(Settings.Instance.MagazinFileName);
+			using (var form = new Form { Size = new System.Drawing.Size(1280, 800) })
+			{
+				var control = Start(form);
+				try
+				{
+					Assert.Equal(2m, DesktopFixture.Field<NumericUpDown>(control, "numericUpDown_NumberOfServingsToTotal").Value);
+					Assert.Equal(2m, DesktopFixture.Field<NumericUpDown>(control, "numericUpDown_NumberOfBoxesToTotal").Value);
+
+					Print(control, 4);
+					DesktopFixture.WaitFor(() => DesktopFixture.Field<int>(control, "m_needToPrintLabels") == 0 && DesktopFixture.Field<CurrentState>(control, "m_state") == CurrentState.Initial, 120);
+					var registrator = DesktopFixture.Field<Registrator>(control, "m_registrator");
+					Assert.Equal(0, registrator.PortionCount + registrator.BoxCount);
+					Assert.Equal(new[] { "Лицензия не найдена! Продолжить в демо-режиме?", "Переменные", "Закрыть ящик?", "Переменные", "Закрыть ящик?", "Переменные", "Закрыть палету?", "Переменные" }, DesktopFixture.Dialogs);
+				}
+				finally
+				{
+					control.Deinitialize();
+				}
+			}
+			var journal = File.ReadAllLines(Settings.Instance.MagazinFileName);
+			Assert.Equal(4, journal.Count(l => l.Contains(nameof(JournalRecordStatus.Printed))));
+			Assert.Equal(2, journal.Count(l => l.Contains(nameof(JournalRecordStatus.BoxClosed))));
+			Assert.Equal(1, journal.Count(l => l.Contains(nameof(JournalRecordStatus.PalletClosed))));
+			Assert.Equal(new[] { 1, 2, 3, 4 }, Program.HonestSign.MarkingLogRecordCollection.Select(r => r.SequenceNumber));
+			var pdfs = 0;
+			DesktopFixture.WaitFor(() => (pdfs += DesktopFixture.NewPdfs().Count) >= 7, 60);
+			Assert.Equal(7, pdfs);
+		}
+	
+		[Fact]
+		public void RefusesALabelCountThatIsNoMultipleOfTheServingsToTotal()
+		{
+			DesktopFixture.PrepareProject();
+			using (var form = new Form())
+			{
+				var control = Start(form);
+				Print(control, 5);
+				control.Deinitialize();
+				Assert.Equal("Число печатаемых этикеток должно быть кратно числу порций до итога", DesktopFixture.Dialogs.Last());
+				Assert.Equal(CurrentState.Initial, DesktopFixture.Field<CurrentState>(control, "m_state"));
+			}
+			Assert.False(DesktopFixture.WaitFor(() => DesktopFixture.NewPdfs().Count > 0, 3));
+		}
+
+		[Fact]
+		public void ScannedCodesSelectTheProductAndItsTemplateAndRefuseOthers()
+		{
+			DesktopFixture.PrepareProject();
+			using (var form = new Form())
+			{
+				var control = Start(form);
+				var products = DesktopFixture.Field<ComboBox>(control, "cbProducts");
+				var templates = DesktopFixture.Field<ComboBox>(control, "cbTemplates");
+
+				DesktopFixture.Call(control, "Scanner_OnReadBarcode", "4600000000035");
+				Assert.Equal("Треска, филе", products.Text);
+				Assert.Equal("Рыбный", templates.Text);
+				Assert.Equal(3, (int)Program.Project.SelectedProduct["Id"]);
+
+				DesktopFixture.Call(control, "Scanner_OnReadBarcode", "BR0001");
+				Assert.Equal("Шаблон не привязан к выбранному типу номенклатру", DesktopFixture.Dialogs.Last());
+				DesktopFixture.Call(control, "Scanner_OnReadBarcode", "BR0002");
+				Assert.Equal("Рыбный", templates.Text);
+
+				DesktopFixture.Call(control, "Scanner_OnReadBarcode", "4600000000099");
+				Assert.Equal("Неверный штрих-код", DesktopFixture.Dialogs.Last());
+				Assert.Equal("Треска, филе", products.Text);
+				control.Deinitialize();
+			}
+		}
+	}
+}
