@@ -1,0 +1,62 @@
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
+using Common;
+using Common.Formula;
+using TextBoxLabel = Common.Labels.TextBoxLabel;
+using SimplePackingDesktop;
+using Xunit;
+
+namespace SimplePacking.Tests.Desktop
+{
+	public class LabelPrinterTests
+	{
+		private static Printer NewPrinter(Project project)
+		{
+			var printer = new Printer(project, true);
+			Assert.True(DesktopFixture.WaitFor(() => DesktopFixture.Field<object>(printer, "m_portionPrinter") != null));
+			return printer;
+		}
+
+		private static T Wait<T>(Task<T> task)
+		{
+			Assert.True(DesktopFixture.WaitFor(() => task.IsCompleted));
+			return task.Result;
+		}
+
+		[Fact]
+		public void PrintsTheLabelOnThePrinterOfItsKindInDemoModeAndRepeatsIt()
+		{
+			DesktopFixture.PrepareProject();
+			var project = Utils.LoadProject(Settings.Instance.CurrentProject);
+			project.SelectedProduct = project.DataSet.Tables["Products"].Rows[0];
+			project.SelectedOperator = project.DataSet.Tables["Operators"].Rows[0];
+			project.SelectedTara = project.DataSet.Tables["Containers"].Rows[0];
+			var resolver = new Resolver(project);
+			Functions.SetFieldResolver(resolver);
+			Functions.SetVariableResolver(resolver);
+			Functions.SetWeightResolver(resolver);
+			Functions.SetCRPTResolver(resolver);
+			resolver.SetWeight(new Registrator(project).RegisterPortion(0.5m).Weight);
+			var label = project.Templates[0].LabelTemplate2024s.First(l => l.IsPortionTemplate);
+
+			using (var printer = NewPrinter(project))
+			{
+				Assert.Equal(string.Empty, Wait(printer.PrintAsync(label, 1)));
+				Assert.Contains("Вес нетто: 0.500 кг ДЕМО", label.Items.OfType<TextBoxLabel>().Select(i => Functions.Evaluate(i.Formula)));
+				Assert.Equal(685, printer.LastLabel.Width);
+				Assert.Contains(Enumerable.Range(0, printer.LastLabel.Width), x => printer.LastLabel.GetPixel(x, 30).GetBrightness() < 0.5f);
+				Assert.True(DesktopFixture.WaitFor(() => DesktopFixture.NewPdfs().Count == 1));
+
+				var repeat = printer.RepeatLast();
+				Assert.True(DesktopFixture.WaitFor(() => repeat.IsCompleted));
+				Assert.True(DesktopFixture.WaitFor(() => DesktopFixture.NewPdfs().Count == 1));
+			}
+
+			Settings.Instance.PrinterBoxId = "NoSuchPrinter";
+			using (var printer = NewPrinter(project))
+				Assert.Equal("Принтер для этикетки «box» не выбран в настройках",
+					Wait(printer.PrintAsync(project.Templates[0].LabelTemplate2024s.First(l => l.IsBoxTemplate), 1)));
+		}
+	}
+}
