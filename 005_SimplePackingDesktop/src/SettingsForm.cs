@@ -50,8 +50,11 @@ namespace SimplePackingDesktop
 			AddList("Порт сканера:", SerialPort.GetPortNames(), (string)Registry.GetValue(ScannerKey, ScannerValue, null), true,
 				text => Registry.SetValue(ScannerKey, ScannerValue, text));
 
+			var close = new Button { Text = "Закрыть", Dock = DockStyle.Bottom, Height = 36, DialogResult = DialogResult.OK };
+			CancelButton = close;
 			Controls.Add(m_grid);
 			Controls.Add(m_table);
+			Controls.Add(close);
 			Load += async (s, e) =>
 			{
 				var printers = await ServiceLocator.ServiceProvider.GetRequiredService<IPrinterEnumeratorService>().EnumerablePrintersAsync(CancellationToken.None);

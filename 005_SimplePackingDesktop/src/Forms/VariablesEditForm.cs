@@ -16,6 +16,7 @@ namespace SimplePackingDesktop
 			StartPosition = FormStartPosition.CenterParent;
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			AutoSize = true;
+			AutoSizeMode = AutoSizeMode.GrowAndShrink;
 			var table = new TableLayoutPanel { ColumnCount = 2, AutoSize = true, Dock = DockStyle.Fill, Padding = new Padding(10) };
 			var boxes = new List<TextBox>();
 			foreach (var variable in variables)
