@@ -27,7 +27,7 @@ namespace SimplePackingDesktop.Controls
 		/// </summary>
 		private readonly List<Registrator.RegistrationItem> m_registered = new List<Registrator.RegistrationItem>();
 
-		private int m_runningCommands;
+		private bool m_isRunningCommand;
 
 		public void Deinitialize()
 		{
@@ -109,13 +109,13 @@ namespace SimplePackingDesktop.Controls
 		}
 
 		/// <summary>
-		/// Raised on the UI thread. A request is dropped while a command runs (printing, or asking
-		/// to close a box or for variables) and while Initialize, which the scale does not wait
-		/// for, still asks for variables (the work status comes after).
+		/// Raised on the UI thread. A request is dropped, as any command, while another command
+		/// runs, and while Initialize, which the scale does not wait for, still asks for variables
+		/// (the work status comes after).
 		/// </summary>
 		private void WeightProcessor_PrintRequested(object sender, EventArgs e)
 		{
-			if (m_printByStable && !m_isPause && m_runningCommands == 0 && m_workStatus != null)
+			if (m_printByStable && !m_isPause && m_workStatus != null)
 				_ = Run(() => PortionAsync(m_weightProcessor.Weight));
 		}
 
@@ -219,11 +219,15 @@ namespace SimplePackingDesktop.Controls
 		private void sbttnCancel_Click(object sender, EventArgs e) => CancelLast();
 
 		/// <summary>
-		/// Runs a command of a button, the scanner or the scale; its error is shown, not thrown.
+		/// Runs a command of a button, the scanner or the scale, one at a time: one started while
+		/// another runs (printing, or asking to close a box or for variables) is dropped. Its
+		/// error is shown, not thrown.
 		/// </summary>
 		private async Task Run(Func<Task> command)
 		{
-			m_runningCommands++;
+			if (m_isRunningCommand)
+				return;
+			m_isRunningCommand = true;
 			try
 			{
 				await command();
@@ -235,7 +239,7 @@ namespace SimplePackingDesktop.Controls
 			}
 			finally
 			{
-				m_runningCommands--;
+				m_isRunningCommand = false;
 			}
 		}
 
