@@ -27,7 +27,7 @@ namespace SimplePacking.Tests.Designer
 		private static (double X, double Y) Centre(DiagramItem item) => (Math.Round(item.Position.X + item.Width / 2, 2), Math.Round(item.Position.Y + item.Height / 2, 2));
 
 		[Fact]
-		public void QuarterTurnRotatesTheItemsAboutTheirCentreAndSwapsTheLabelSize()
+		public void QuarterTurnRotatesTheItemsAboutTheirCentreAndSwapsTheLabelSize() => UiThread.Run(() =>
 		{
 			var (project, editor, properties) = Open("portion");
 			var items = editor.LabelTemplate.Items;
@@ -40,10 +40,10 @@ namespace SimplePacking.Tests.Designer
 			Assert.All(items, i => Assert.Equal(270, i.Angle));
 			Assert.Equal((40, 58), (project.ProjectSettings.Width, project.ProjectSettings.Height));
 			Assert.Equal(AngleEnum.a0, properties.Angle);
-		}
+		});
 
 		[Fact]
-		public void HalfTurnSwapsNothingAndQuarterTurnsSwapTheSizeOfTheLabelsKind()
+		public void HalfTurnSwapsNothingAndQuarterTurnsSwapTheSizeOfTheLabelsKind() => UiThread.Run(() =>
 		{
 			var (project, editor, properties) = Open("portion");
 			var s = project.ProjectSettings;
@@ -56,10 +56,10 @@ namespace SimplePacking.Tests.Designer
 			properties.Angle = AngleEnum.a270;
 
 			Assert.Equal((58, 40, 70, 100, 150, 100), (s.Width, s.Height, s.BoxLabelWidth, s.BoxLabelHeight, s.PalletLabelWidth, s.PalletLabelHeight));
-		}
+		});
 
 		[Fact]
-		public void GridSizeAndZoomReachTheDiagram()
+		public void GridSizeAndZoomReachTheDiagram() => UiThread.Run(() =>
 		{
 			var (_, editor, properties) = Open("portion");
 			var view = editor.DiagramControl.OptionsView;
@@ -71,10 +71,10 @@ namespace SimplePacking.Tests.Designer
 
 			Assert.Equal(new SizeF(5 * mm.Width, 5 * mm.Height), view.GridSize);
 			Assert.Equal(1.5f, view.ZoomFactor);
-		}
+		});
 
 		[Fact]
-		public void LabelWidthReportsTheOldAndNewValue()
+		public void LabelWidthReportsTheOldAndNewValue() => UiThread.Run(() =>
 		{
 			var (_, editor, properties) = Open("portion");
 			var events = new List<string>();
@@ -85,16 +85,16 @@ namespace SimplePacking.Tests.Designer
 
 			Assert.Equal(new[] { "LabelWidth", "LabelWidth 58->60" }, events);
 			Assert.Equal(60, editor.LabelTemplate.Width);
-		}
+		});
 
 		[Fact]
-		public void EnumsShowTheirDescriptionInThePropertyGrid()
+		public void EnumsShowTheirDescriptionInThePropertyGrid() => UiThread.Run(() =>
 		{
 			var (_, _, properties) = Open("portion");
 			var converter = TypeDescriptor.GetProperties(properties)[nameof(CommonProperties.ZoomFactor)].Converter;
 
 			Assert.Equal("150%", converter.ConvertToString(ZoomFactorEnum.p150));
 			Assert.Equal(ZoomFactorEnum.p150, converter.ConvertFromString("150%"));
-		}
+		});
 	}
 }

@@ -27,7 +27,8 @@ namespace SimplePacking.Tests.Desktop
 
 		private static readonly Queue<DialogResult> mS_answers = new Queue<DialogResult>();
 		private static readonly HashSet<string> mS_pdfs = new HashSet<string>();
-		private static System.Windows.Forms.Timer mS_timer;
+		private static readonly HashSet<Form> mS_answered = new HashSet<Form>();
+		private static System.Threading.Timer mS_timer;
 
 		/// <summary>
 		/// The text of every modal dialog shown (a message box's message, else the caption).
@@ -50,15 +51,15 @@ namespace SimplePacking.Tests.Desktop
 			Settings.Instance.PrinterPortionId = Settings.Instance.PrinterBoxId = Settings.Instance.PrinterPalletId = "LabelPrinter";
 			Settings.Instance.IsUseScanner = false;
 			Program.Project = null;
-			Dialogs.Clear();
-			mS_answers.Clear();
-			NewPdfs();
-			if (mS_timer == null)
+			lock (mS_answers)
 			{
-				mS_timer = new System.Windows.Forms.Timer { Interval = 50 };
-				mS_timer.Tick += (s, e) => AnswerDialogs();
-				mS_timer.Start();
+				Dialogs.Clear();
+				mS_answers.Clear();
 			}
+			NewPdfs();
+			// Dialogs are found from a thread of their own and answered on the thread that shows
+			// them, whichever thread a test runs on.
+			mS_timer ??= new System.Threading.Timer(_ => AnswerDialogs(), null, 50, 50);
 			return spb;
 		}
 
@@ -67,19 +68,32 @@ namespace SimplePacking.Tests.Desktop
 		/// </summary>
 		public static void Answer(params DialogResult[] answers)
 		{
-			foreach (var answer in answers)
-				mS_answers.Enqueue(answer);
+			lock (mS_answers)
+				foreach (var answer in answers)
+					mS_answers.Enqueue(answer);
 		}
 
 		private static void AnswerDialogs()
 		{
-			foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+			lock (mS_answers)
 			{
-				var message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-				var buttons = (MessageBoxButtons?)form.GetType().GetField("msgbox_buttons", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form);
-				Dialogs.Add(message != null ? (string)message.GetValue(form) : form.Text);
-				form.DialogResult = mS_answers.Count > 0 ? mS_answers.Dequeue()
-					: buttons == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
+				Form[] forms;
+				try
+				{
+					forms = Application.OpenForms.Cast<Form>().ToArray();
+				}
+				catch (InvalidOperationException)
+				{
+					return;
+				}
+				foreach (var form in forms.Where(f => f.Modal && f.Visible && mS_answered.Add(f)))
+				{
+					var message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+					var buttons = (MessageBoxButtons?)form.GetType().GetField("msgbox_buttons", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form);
+					Dialogs.Add(message != null ? (string)message.GetValue(form) : form.Text);
+					var answer = mS_answers.Count > 0 ? mS_answers.Dequeue() : buttons == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
+					form.BeginInvoke(new Action(() => form.DialogResult = answer));
+				}
 			}
 		}
 

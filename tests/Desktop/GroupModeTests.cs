@@ -16,6 +16,9 @@ namespace SimplePacking.Tests.Desktop
 			form.Controls.Add(control);
 			form.Show();
 			control.Initialize();
+			// The printer finds its printers in the background.
+			var printer = DesktopFixture.Field<Printer>(control, "m_printer");
+			Assert.True(DesktopFixture.WaitFor(() => DesktopFixture.Field<object>(printer, "m_portionPrinter") != null));
 			return control;
 		}
 
@@ -26,7 +29,7 @@ namespace SimplePacking.Tests.Desktop
 		}
 
 		[Fact]
-		public void PrintsLabelsClosingBoxesAndAPalletAndJournalsThem()
+		public void PrintsLabelsClosingBoxesAndAPalletAndJournalsThem() => UiThread.Run(() =>
 		{
 			DesktopFixture.PrepareProject();
 			File.Delete(Settings.Instance.MagazinFileName);
@@ -57,10 +60,10 @@ namespace SimplePacking.Tests.Desktop
 			var pdfs = 0;
 			DesktopFixture.WaitFor(() => (pdfs += DesktopFixture.NewPdfs().Count) >= 7, 60);
 			Assert.Equal(7, pdfs);
-		}
+		});
 	
 		[Fact]
-		public void RefusesALabelCountThatIsNoMultipleOfTheServingsToTotal()
+		public void RefusesALabelCountThatIsNoMultipleOfTheServingsToTotal() => UiThread.Run(() =>
 		{
 			DesktopFixture.PrepareProject();
 			using (var form = new Form())
@@ -72,10 +75,10 @@ namespace SimplePacking.Tests.Desktop
 				Assert.Equal(CurrentState.Initial, DesktopFixture.Field<CurrentState>(control, "m_state"));
 			}
 			Assert.False(DesktopFixture.WaitFor(() => DesktopFixture.NewPdfs().Count > 0, 3));
-		}
+		});
 
 		[Fact]
-		public void ScannedCodesSelectTheProductAndItsTemplateAndRefuseOthers()
+		public void ScannedCodesSelectTheProductAndItsTemplateAndRefuseOthers() => UiThread.Run(() =>
 		{
 			DesktopFixture.PrepareProject();
 			using (var form = new Form())
@@ -99,6 +102,6 @@ namespace SimplePacking.Tests.Desktop
 				Assert.Equal("Треска, филе", products.Text);
 				control.Deinitialize();
 			}
-		}
+		});
 	}
 }

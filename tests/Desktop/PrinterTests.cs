@@ -25,7 +25,7 @@ namespace SimplePacking.Tests.Desktop
 		}
 
 		[Fact]
-		public void PrintsTheLabelOnThePrinterOfItsKindInDemoModeAndRepeatsIt()
+		public void PrintsTheLabelOnThePrinterOfItsKindInDemoModeAndRepeatsIt() => UiThread.Run(() =>
 		{
 			DesktopFixture.PrepareProject();
 			var project = Utils.LoadProject(Settings.Instance.CurrentProject);
@@ -57,6 +57,6 @@ namespace SimplePacking.Tests.Desktop
 			using (var printer = NewPrinter(project))
 				Assert.Equal("Принтер для этикетки «box» не выбран в настройках",
 					Wait(printer.PrintAsync(project.Templates[0].LabelTemplate2024s.First(l => l.IsBoxTemplate), 1)));
-		}
+		});
 	}
 }

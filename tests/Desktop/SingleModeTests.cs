@@ -72,7 +72,7 @@ namespace SimplePacking.Tests.Desktop
 		}
 
 		[Fact]
-		public void APortionCarriesTheScalesWeightLessTheTareAndPrintsItsLabel()
+		public void APortionCarriesTheScalesWeightLessTheTareAndPrintsItsLabel() => UiThread.Run(() =>
 		{
 			using (var form = new Form { Size = new System.Drawing.Size(1280, 800) })
 			{
@@ -93,10 +93,10 @@ namespace SimplePacking.Tests.Desktop
 				}
 			}
 			Assert.True(Pdfs(1));
-		}
+		});
 
 		[Fact]
-		public void TheWeightProcessorPrintsEachPortionOnce()
+		public void TheWeightProcessorPrintsEachPortionOnce() => UiThread.Run(() =>
 		{
 			Settings.Instance.WeightProcessor = Settings.WeightProcessors.ZeroRequeired;
 			Settings.Instance.MinStableWeight = 0.1m;
@@ -121,10 +121,10 @@ namespace SimplePacking.Tests.Desktop
 					Stop(control);
 				}
 			}
-		}
+		});
 
 		[Fact]
-		public void BoxIsRefusedWhileEmptyAndPrintsItsLabelAfterAPortion()
+		public void BoxIsRefusedWhileEmptyAndPrintsItsLabelAfterAPortion() => UiThread.Run(() =>
 		{
 			using (var form = new Form())
 			{
@@ -147,10 +147,10 @@ namespace SimplePacking.Tests.Desktop
 					Stop(control);
 				}
 			}
-		}
+		});
 
 		[Fact]
-		public void CancelUndoesTheRegistrationsFromTheLast()
+		public void CancelUndoesTheRegistrationsFromTheLast() => UiThread.Run(() =>
 		{
 			using (var form = new Form())
 			{
@@ -174,10 +174,10 @@ namespace SimplePacking.Tests.Desktop
 					Stop(control);
 				}
 			}
-		}
+		});
 
 		[Fact]
-		public void ScannedCommandsCloseRepeatAndCancelAndAScannedProductPrintsAPortion()
+		public void ScannedCommandsCloseRepeatAndCancelAndAScannedProductPrintsAPortion() => UiThread.Run(() =>
 		{
 			using (var form = new Form())
 			{
@@ -212,6 +212,6 @@ namespace SimplePacking.Tests.Desktop
 					Stop(control);
 				}
 			}
-		}
+		});
 	}
 }

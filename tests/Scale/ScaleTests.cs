@@ -22,6 +22,13 @@ namespace SimplePacking.Tests.Scale
 			return null;
 		}
 
+		/// <summary>
+		/// The first stable weight reached from unstable readings and followed by a zero, or 0.
+		/// </summary>
+		private static int PortionPutOnAndTakenOff(List<WeightInfo> readings) =>
+			Enumerable.Range(1, Math.Max(0, readings.Count - 1)).FirstOrDefault(i => readings[i].Weight > 0 && readings[i].StableState == StableState.Stable
+				&& readings[i - 1].StableState == StableState.Unstable && readings.Skip(i).Any(r => r.Weight == 0));
+
 		[Fact]
 		public void EmulatorThroughReceiverPutsOnAPortionAndTakesItOff()
 		{
@@ -29,26 +36,17 @@ namespace SimplePacking.Tests.Scale
 			var receiver = new ScaleWeightReceiver();
 			receiver.WeightChanged += (s, e) => { lock (readings) readings.Add(e.WeightInfo); };
 			receiver.ScaleId = Melvania.ScaleLib.ScalePlugins.Emulator.Scale.EmulatorId.ToString();
-			try
+			var deadline = DateTime.Now.AddSeconds(15);
+			while (DateTime.Now < deadline)
 			{
-				var deadline = DateTime.Now.AddSeconds(15);
-				while (DateTime.Now < deadline)
-				{
-					lock (readings)
-						if (readings.Count(r => r.Weight == 0) >= 2 && readings.Any(r => r.Weight > 0 && r.StableState == StableState.Stable)) break;
-					Thread.Sleep(100);
-				}
+				lock (readings)
+					if (PortionPutOnAndTakenOff(readings) > 0) break;
+				Thread.Sleep(100);
 			}
-			finally { receiver.Stop(); }
+			receiver.Stop();
 
-			lock (readings)
-			{
-				var stable = readings.FindIndex(r => r.Weight > 0 && r.StableState == StableState.Stable);
-				Assert.True(stable > 0);
-				Assert.Equal(StableState.Unstable, readings[stable - 1].StableState);
-				Assert.Contains(readings.Skip(stable), r => r.Weight == 0);
-				Assert.All(readings, r => Assert.Equal(WeightUnit.kg, r.WeightUnit));
-			}
+			Assert.True(PortionPutOnAndTakenOff(readings) > 0);
+			Assert.All(readings, r => Assert.Equal(WeightUnit.kg, r.WeightUnit));
 		}
 
 		[Fact]

@@ -64,7 +64,7 @@ namespace SimplePacking.Tests.Scanners
 		}
 
 		[Fact]
-		public void PluKeyboardSelectsProductsByKeyPressAndButton()
+		public void PluKeyboardSelectsProductsByKeyPressAndButton() => UiThread.Run(() =>
 		{
 			var project = new Project();
 			project.Load(Paths.SampleProject, new FontsService(Path.GetDirectoryName(Paths.SampleProject)));
@@ -85,6 +85,6 @@ namespace SimplePacking.Tests.Scanners
 			control.DeInit();
 			File.Delete(fifo);
 			Assert.Equal(new[] { products[1], products[2] }, chosen);
-		}
+		});
 	}
 }
