@@ -19,15 +19,24 @@ namespace SimplePacking.Tests.Common
 			return project;
 		}
 
-		[Fact]
-		public void PortionLabelEvaluatesAndBadFormulasAreRefused()
+		/// <summary>
+		/// A resolver of the project answers the label formulas, as the modes set it up.
+		/// </summary>
+		internal static Resolver UseResolver(Project project)
 		{
-			var project = LoadSample();
 			var resolver = new Resolver(project);
 			Functions.SetFieldResolver(resolver);
 			Functions.SetVariableResolver(resolver);
 			Functions.SetWeightResolver(resolver);
 			Functions.SetCRPTResolver(resolver);
+			return resolver;
+		}
+
+		[Fact]
+		public void PortionLabelEvaluatesAndBadFormulasAreRefused()
+		{
+			var project = LoadSample();
+			var resolver = UseResolver(project);
 			resolver.SetWeight(1.25m);
 			new Registrator(project).RegisterPortion(1.25m);
 

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Common;
 using Common.Fonts;
+using HonestSign.Controls;
 using Microsoft.Extensions.DependencyInjection;
 using SimplePacking.Model.Common.Services;
 using SimplePacking.Model.Common.Services.ApplicationData;
@@ -14,6 +15,7 @@ using SimplePacking.Model.Common.Services.DataPackage;
 using SimplePacking.Model.Services.License;
 using SimplePacking.Tests.Services;
 using SimplePackingDesktop;
+using Xunit;
 
 namespace SimplePacking.Tests.Desktop
 {
@@ -96,6 +98,25 @@ namespace SimplePacking.Tests.Desktop
 				}
 			}
 		}
+
+		/// <summary>
+		/// The mode as the main window shows it: in the window, initialized, its printers found.
+		/// </summary>
+		public static T ShowMode<T>(Form form) where T : Control, IBaseControl, new()
+		{
+			var mode = new T { Dock = DockStyle.Fill };
+			form.Controls.Add(mode);
+			form.Show();
+			mode.Initialize();
+			WaitForPrinters(Field<Printer>(mode, "m_printer"));
+			return mode;
+		}
+
+		/// <summary>
+		/// The printer finds its printers in the background.
+		/// </summary>
+		public static void WaitForPrinters(Printer printer) =>
+			Assert.True(WaitFor(() => Field<object>(printer, "m_portionPrinter") != null));
 
 		/// <summary>
 		/// Pumps the UI's messages until the condition holds or the time is up.

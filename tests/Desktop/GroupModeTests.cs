@@ -10,18 +10,6 @@ namespace SimplePacking.Tests.Desktop
 {
 	public class GroupModeTests
 	{
-		private static GroupModeControl Start(Form form)
-		{
-			var control = new GroupModeControl { Dock = DockStyle.Fill };
-			form.Controls.Add(control);
-			form.Show();
-			control.Initialize();
-			// The printer finds its printers in the background.
-			var printer = DesktopFixture.Field<Printer>(control, "m_printer");
-			Assert.True(DesktopFixture.WaitFor(() => DesktopFixture.Field<object>(printer, "m_portionPrinter") != null));
-			return control;
-		}
-
 		private static void Print(GroupModeControl control, int labels)
 		{
 			DesktopFixture.Field<NumericUpDown>(control, "nudValue").Value = labels;
@@ -35,7 +23,7 @@ namespace SimplePacking.Tests.Desktop
 			File.Delete(Settings.Instance.MagazinFileName);
 			using (var form = new Form { Size = new System.Drawing.Size(1280, 800) })
 			{
-				var control = Start(form);
+				var control = DesktopFixture.ShowMode<GroupModeControl>(form);
 				try
 				{
 					Assert.Equal(2m, DesktopFixture.Field<NumericUpDown>(control, "numericUpDown_NumberOfServingsToTotal").Value);
@@ -68,7 +56,7 @@ namespace SimplePacking.Tests.Desktop
 			DesktopFixture.PrepareProject();
 			using (var form = new Form())
 			{
-				var control = Start(form);
+				var control = DesktopFixture.ShowMode<GroupModeControl>(form);
 				Print(control, 5);
 				control.Deinitialize();
 				Assert.Equal("Число печатаемых этикеток должно быть кратно числу порций до итога", DesktopFixture.Dialogs.Last());
@@ -83,7 +71,7 @@ namespace SimplePacking.Tests.Desktop
 			DesktopFixture.PrepareProject();
 			using (var form = new Form())
 			{
-				var control = Start(form);
+				var control = DesktopFixture.ShowMode<GroupModeControl>(form);
 				var products = DesktopFixture.Field<ComboBox>(control, "cbProducts");
 				var templates = DesktopFixture.Field<ComboBox>(control, "cbTemplates");
 

@@ -14,7 +14,7 @@ namespace SimplePacking.Tests.Desktop
 		private static Printer NewPrinter(Project project)
 		{
 			var printer = new Printer(project, true);
-			Assert.True(DesktopFixture.WaitFor(() => DesktopFixture.Field<object>(printer, "m_portionPrinter") != null));
+			DesktopFixture.WaitForPrinters(printer);
 			return printer;
 		}
 
@@ -32,12 +32,7 @@ namespace SimplePacking.Tests.Desktop
 			project.SelectedProduct = project.DataSet.Tables["Products"].Rows[0];
 			project.SelectedOperator = project.DataSet.Tables["Operators"].Rows[0];
 			project.SelectedTara = project.DataSet.Tables["Containers"].Rows[0];
-			var resolver = new Resolver(project);
-			Functions.SetFieldResolver(resolver);
-			Functions.SetVariableResolver(resolver);
-			Functions.SetWeightResolver(resolver);
-			Functions.SetCRPTResolver(resolver);
-			resolver.SetWeight(new Registrator(project).RegisterPortion(0.5m).Weight);
+			Common.RegistrationTests.UseResolver(project).SetWeight(new Registrator(project).RegisterPortion(0.5m).Weight);
 			var label = project.Templates[0].LabelTemplate2024s.First(l => l.IsPortionTemplate);
 
 			using (var printer = NewPrinter(project))

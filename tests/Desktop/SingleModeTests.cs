@@ -26,14 +26,7 @@ namespace SimplePacking.Tests.Desktop
 			Settings.Instance.PrintByStable = printByStable;
 			Settings.Instance.PrintOnScanner = printOnScanner;
 			Settings.Instance.IsPrintPortionLabel = true;
-			var control = new SingleModeControlEx { Dock = DockStyle.Fill };
-			form.Controls.Add(control);
-			form.Show();
-			control.Initialize();
-			// The printer finds its printers in the background.
-			var printer = DesktopFixture.Field<Printer>(control, "m_printer");
-			Assert.True(DesktopFixture.WaitFor(() => DesktopFixture.Field<object>(printer, "m_portionPrinter") != null));
-			return control;
+			return DesktopFixture.ShowMode<SingleModeControlEx>(form);
 		}
 
 		private static void Stop(SingleModeControlEx control)
