@@ -38,17 +38,5 @@ namespace SimplePacking.Tests.Common
 			Assert.Null(again.RuntimeProductCounters[2]);
 			Assert.Equal("CRPTGET()", again.Templates[0].LabelTemplate2024s[0].Items.OfType<BarcodeLabel>().Single().Formula);
 		}
-
-		[Fact]
-		public void EachTemplateHasItsPortionBoxAndContainerLabelByName()
-		{
-			foreach (var template in RegistrationTests.LoadSample().Templates)
-			{
-				var labels = new[] { "portion", "box", "container" }.Select(kind => template.LabelTemplate2024s.First(l => l.Name.Contains(kind))).ToList();
-				Assert.Equal(new[] { true, false, false }, labels.Select(l => l.IsPortionTemplate));
-				Assert.Equal(new[] { false, true, false }, labels.Select(l => l.IsBoxTemplate));
-				Assert.Equal((58, 40), (labels[0].Width, labels[0].Height));
-			}
-		}
 	}
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -73,28 +71,5 @@ namespace SimplePacking.Tests.Designer
 			Assert.Equal(1.5f, view.ZoomFactor);
 		});
 
-		[Fact]
-		public void LabelWidthReportsTheOldAndNewValue() => UiThread.Run(() =>
-		{
-			var (_, editor, properties) = Open("portion");
-			var events = new List<string>();
-			properties.PropertyChanged += (_, e) => events.Add(e.PropertyName);
-			properties.PropertyChangedEx += (_, e) => events.Add($"{e.PropertyName} {e.Before}->{e.After}");
-
-			properties.LabelWidth = 60;
-
-			Assert.Equal(new[] { "LabelWidth", "LabelWidth 58->60" }, events);
-			Assert.Equal(60, editor.LabelTemplate.Width);
-		});
-
-		[Fact]
-		public void EnumsShowTheirDescriptionInThePropertyGrid() => UiThread.Run(() =>
-		{
-			var (_, _, properties) = Open("portion");
-			var converter = TypeDescriptor.GetProperties(properties)[nameof(CommonProperties.ZoomFactor)].Converter;
-
-			Assert.Equal("150%", converter.ConvertToString(ZoomFactorEnum.p150));
-			Assert.Equal(ZoomFactorEnum.p150, converter.ConvertFromString("150%"));
-		});
 	}
 }

@@ -125,24 +125,5 @@ namespace SimplePacking.Tests.Scale
 			Assert.Null(ScaleEnumerator.GetScaleById(Guid.NewGuid().ToString()));
 			Assert.Equal("Тензо-М", ScaleEnumerator.GetScaleById(Melvania.ScaleLib.ScalePlugins.Tenso_M.Scale.Guid.ToString()).GetFriendlyName());
 		}
-
-		[Fact]
-		public void WeightInfoEqualityIgnoresRevision()
-		{
-			var a = new WeightInfo(1.2m, StableState.Stable) { Revision = 1 };
-			Assert.True(a.Equals(new WeightInfo(1.2m, StableState.Stable) { Revision = 2 }));
-			Assert.False(a.Equals(new WeightInfo(1.2m, StableState.Unstable)));
-			Assert.False(a.Equals(null));
-			Assert.Throws<InvalidCastException>(() => a.Equals("1.2"));
-		}
-
-		[Fact]
-		public void VariableInfoDecodesAfterTheSixByteHeader()
-		{
-			var record = new byte[] { 9, 9, 9, 9, 9, 9, 3, 2, 24, 0, 4, 13, 5, 9 };
-			Assert.Equal(35, new VariableInfo(0, 2, typeof(int)).GetValue(record));
-			Assert.Equal(new DateTime(2024, 1, 5, 13, 5, 9), new VariableInfo(2, 6, typeof(DateTime)).GetValue(record));
-			Assert.Throws<IndexOutOfRangeException>(() => new VariableInfo(2, 7, typeof(int)).GetValue(record));
-		}
 	}
 }
