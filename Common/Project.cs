@@ -73,7 +73,7 @@ namespace Common
 
 			Templates.Clear();
 			foreach (var template in root.Element("Templates")?.Elements("Template") ?? Enumerable.Empty<XElement>())
-				Templates.Add(Template.FromXml(template, fontsService));
+				Templates.Add(Template.FromXml(template, fontsService, ProjectSettings));
 
 			foreach (var level in new[] { "Portion", "Box", "Container", "Operator" })
 				VariablesOf(level).Clear();

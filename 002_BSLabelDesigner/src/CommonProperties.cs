@@ -293,6 +293,8 @@ namespace BSLabelDesigner
                     m_project.ProjectSettings.PalletLabelWidth = h;
                     m_project.ProjectSettings.PalletLabelHeight = w;
                 }
+                // The template's size is the project's size for its kind: shows the turned page.
+                m_labelEditorControl.LabelTemplate = m_labelEditorControl.LabelTemplate;
             }
             // Resetting through the setter re-enters Rotate once with 0°, which rotates by zero
             // and swaps nothing. The inner reset then stops at the equality guard.

@@ -26,10 +26,10 @@ namespace Common.Label
 
 		public override string ToString() => Name;
 
-		internal static Template FromXml(XElement element, IFontsService fontsService)
+		internal static Template FromXml(XElement element, IFontsService fontsService, ProjectSettings settings)
 		{
 			var template = new Template { Name = (string)element.Attribute("Name"), Identifier = (string)element.Attribute("Identifier") };
-			template.LabelTemplate2024s.AddRange(element.Elements("Label").Select(label => LabelTemplate2024.FromXml(label, fontsService)));
+			template.LabelTemplate2024s.AddRange(element.Elements("Label").Select(label => LabelTemplate2024.FromXml(label, fontsService, settings)));
 			return template;
 		}
 
@@ -38,27 +38,38 @@ namespace Common.Label
 	}
 
 	/// <summary>
-	/// One label: its size in millimetres and its diagram items. The kind of label is in its name
-	/// ("portion", "box" or "container").
+	/// One label: its diagram items and its size in millimetres, which is its project's label size
+	/// for its kind. The kind of label is in its name ("portion", "box" or "container").
 	/// </summary>
 	public class LabelTemplate2024
 	{
+		private ProjectSettings m_settings;
+
 		public string Name { get; set; }
-		public int Width { get; set; }
-		public int Height { get; set; }
 		public List<DiagramItem> Items { get; } = new List<DiagramItem>();
 
 		public bool IsPortionTemplate => Name.Contains("portion");
 		public bool IsBoxTemplate => Name.Contains("box");
 
-		internal static LabelTemplate2024 FromXml(XElement element, IFontsService fontsService)
+		public int Width
 		{
-			var label = new LabelTemplate2024 { Name = (string)element.Attribute("Name"), Width = (int)element.Attribute("Width"), Height = (int)element.Attribute("Height") };
+			get => IsPortionTemplate ? m_settings.Width : IsBoxTemplate ? m_settings.BoxLabelWidth : m_settings.PalletLabelWidth;
+			set { if (IsPortionTemplate) m_settings.Width = value; else if (IsBoxTemplate) m_settings.BoxLabelWidth = value; else m_settings.PalletLabelWidth = value; }
+		}
+
+		public int Height
+		{
+			get => IsPortionTemplate ? m_settings.Height : IsBoxTemplate ? m_settings.BoxLabelHeight : m_settings.PalletLabelHeight;
+			set { if (IsPortionTemplate) m_settings.Height = value; else if (IsBoxTemplate) m_settings.BoxLabelHeight = value; else m_settings.PalletLabelHeight = value; }
+		}
+
+		internal static LabelTemplate2024 FromXml(XElement element, IFontsService fontsService, ProjectSettings settings)
+		{
+			var label = new LabelTemplate2024 { Name = (string)element.Attribute("Name"), m_settings = settings };
 			label.Items.AddRange(element.Elements().Select(item => Labels.LabelItem.FromXml(item, fontsService)));
 			return label;
 		}
 
-		internal XElement ToXml() => new XElement("Label", new XAttribute("Name", Name), new XAttribute("Width", Width), new XAttribute("Height", Height),
-			Items.OfType<Labels.LabelItem>().Select(item => item.ToXml()));
+		internal XElement ToXml() => new XElement("Label", new XAttribute("Name", Name), Items.OfType<Labels.LabelItem>().Select(item => item.ToXml()));
 	}
 }

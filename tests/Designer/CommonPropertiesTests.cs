@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -37,6 +37,8 @@ namespace SimplePacking.Tests.Designer
 			Assert.Equal(expected, items.Select(Centre));
 			Assert.All(items, i => Assert.Equal(270, i.Angle));
 			Assert.Equal((40, 58), (project.ProjectSettings.Width, project.ProjectSettings.Height));
+			Assert.Equal((40, 58), (properties.LabelWidth, properties.LabelHeight));
+			Assert.Equal(new SizeF(40, 58), editor.DiagramControl.OptionsView.PageSize);
 			Assert.Equal(AngleEnum.a0, properties.Angle);
 		});
 
@@ -54,6 +56,7 @@ namespace SimplePacking.Tests.Designer
 			properties.Angle = AngleEnum.a270;
 
 			Assert.Equal((58, 40, 70, 100, 150, 100), (s.Width, s.Height, s.BoxLabelWidth, s.BoxLabelHeight, s.PalletLabelWidth, s.PalletLabelHeight));
+			Assert.Equal(new SizeF(150, 100), editor.DiagramControl.OptionsView.PageSize);
 		});
 
 		[Fact]
