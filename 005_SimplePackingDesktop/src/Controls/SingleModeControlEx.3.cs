@@ -29,6 +29,11 @@ namespace SimplePackingDesktop.Controls
 
 		private bool m_isRunningCommand;
 
+		/// <summary>
+		/// The container of the box or pallet being closed, from its label to its registration.
+		/// </summary>
+		private DataRow m_closingTara;
+
 		public void Deinitialize()
 		{
 			timer.Stop();
@@ -66,12 +71,7 @@ namespace SimplePackingDesktop.Controls
 
 		private void UpdateOperatorVariables() => AskLaunchOnce(m_project.OperatorVariables);
 
-		/// <summary>
-		/// The project holds no variables of a product, so a product change asks for none.
-		/// </summary>
-		private void UpdateNomenclatureVariables()
-		{
-		}
+		private void UpdateNomenclatureVariables() => AskLaunchOnce(m_project.NomenclatureVariables);
 
 		private static void AskLaunchOnce(List<Variable> variables)
 		{
@@ -120,9 +120,10 @@ namespace SimplePackingDesktop.Controls
 		}
 
 		/// <summary>
-		/// The portion's tare: the one chosen for the work, otherwise the product's portion container.
+		/// The portion's tare: the one chosen for the work, otherwise the product's portion container;
+		/// while a box or pallet is closed, its container.
 		/// </summary>
-		private DataRow GetSelectedTara() => m_project.SelectedPortionTara ?? ProductContainer("IdContainerPortion");
+		private DataRow GetSelectedTara() => m_closingTara ?? m_project.SelectedPortionTara ?? ProductContainer("IdContainerPortion");
 
 		private DataRow ProductContainer(string productField) =>
 			m_project.DataSet.Tables["Containers"].AsEnumerable().FirstOrDefault(x => (int)x["Id"] == (int)m_project.SelectedProduct[productField]);
@@ -277,13 +278,17 @@ namespace SimplePackingDesktop.Controls
 			}
 			if (!Settings.Instance.FastBoxClosing && XtraMessageBox.Show("Закрыть ящик?", "Маркировка", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
 				return;
-			var tara = m_project.SelectedBoxTara ?? ProductContainer("IdContainerBox");
-			m_project.SelectedTara = tara;
+			m_project.SelectedTara = m_closingTara = m_project.SelectedBoxTara ?? ProductContainer("IdContainerBox");
 			var item = m_registrator.BeginCloseBox();
-			await PrintAsync(item, "box", m_project.ProjectSettings.BoxRepeats);
-			// The scale's thread sets the portion tare meanwhile.
-			m_project.SelectedTara = tara;
-			m_registrator.CommitCloseBox(item);
+			try
+			{
+				await PrintAsync(item, "box", m_project.ProjectSettings.BoxRepeats);
+				m_registrator.CommitCloseBox(item);
+			}
+			finally
+			{
+				m_closingTara = null;
+			}
 			m_journal.AddRecord(JournalRecordStatus.BoxClosed);
 			Registered(item);
 			UpdatePortionVariables();
@@ -308,12 +313,17 @@ namespace SimplePackingDesktop.Controls
 			}
 			if (!Settings.Instance.FastPalletClosing && XtraMessageBox.Show("Закрыть палету?", "Маркировка", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
 				return;
-			var tara = m_project.SelectedContainerTara ?? ProductContainer("IdContainerPallet");
-			m_project.SelectedTara = tara;
+			m_project.SelectedTara = m_closingTara = m_project.SelectedContainerTara ?? ProductContainer("IdContainerPallet");
 			var item = m_registrator.BeginClosePallet();
-			await PrintAsync(item, "container", m_project.ProjectSettings.ContainerRepeats);
-			m_project.SelectedTara = tara;
-			m_registrator.CommitCloseContainter(item);
+			try
+			{
+				await PrintAsync(item, "container", m_project.ProjectSettings.ContainerRepeats);
+				m_registrator.CommitCloseContainter(item);
+			}
+			finally
+			{
+				m_closingTara = null;
+			}
 			m_journal.AddRecord(JournalRecordStatus.PalletClosed);
 			Registered(item);
 			UpdatePortionVariables();
