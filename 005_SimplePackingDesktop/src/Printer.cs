@@ -81,9 +81,10 @@ namespace SimplePackingDesktop
         /// </summary>
         public async Task<string> PrintAsync(LabelTemplate2024 labelTemplate, int labelCount)
         {
-            m_currentPrinter = labelTemplate.IsPortionTemplate ? m_portionPrinter : labelTemplate.IsBoxTemplate ? m_boxPrinter : m_palletPrinter;
-            if (m_currentPrinter == null)
+            var printer = labelTemplate.IsPortionTemplate ? m_portionPrinter : labelTemplate.IsBoxTemplate ? m_boxPrinter : m_palletPrinter;
+            if (printer == null)
                 return "Принтер для этикетки «" + labelTemplate.Name + "» не выбран в настройках";
+            m_currentPrinter = printer;
             if (!_cachedControls.ContainsKey(labelTemplate))
                 CacheLabelTemplate(labelTemplate);
 
