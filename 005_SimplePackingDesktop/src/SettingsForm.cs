@@ -58,9 +58,8 @@ namespace SimplePackingDesktop
 			Load += async (s, e) =>
 			{
 				var printers = await ServiceLocator.ServiceProvider.GetRequiredService<IPrinterEnumeratorService>().EnumerablePrintersAsync(CancellationToken.None);
-				foreach (var list in new[] { portion, box, pallet })
+				foreach (var (list, selected) in new[] { (portion, Settings.Instance.PrinterPortionId), (box, Settings.Instance.PrinterBoxId), (pallet, Settings.Instance.PrinterPalletId) })
 				{
-					var selected = list.Text;
 					list.Items.AddRange(printers.Select(p => (object)p.Id).ToArray());
 					list.SelectedItem = selected;
 				}
