@@ -9,7 +9,8 @@ namespace SimplePackingDesktop
 {
 	/// <summary>
 	/// The work's parameters: the tare of portions, boxes and pallets, the variables' values and
-	/// the products' counters. OK applies them (IsUpdated) and saves the counters.
+	/// the products' counters. OK applies them and saves the counters; IsUpdated tells whether
+	/// one of them changed.
 	/// </summary>
 	public class WorkTimeSettingsForm : Form
 	{
@@ -49,6 +50,10 @@ namespace SimplePackingDesktop
 				try
 				{
 					var counterValues = counters.Select((c, i) => Convert.ToDecimal(m_grid.Rows[variables.Count + i].Cells[1].Value)).ToList();
+					var tares = new[] { portion, box, pallet }.Select(l => (l.SelectedItem as CommonItemComboBoxItem)?.DataRow);
+					IsUpdated = !tares.SequenceEqual(new[] { project.SelectedPortionTara, project.SelectedBoxTara, project.SelectedContainerTara })
+						|| variables.Where((v, i) => v.Value != Convert.ToString(m_grid.Rows[i].Cells[1].Value)).Any()
+						|| !counterValues.SequenceEqual(counters.Select(c => c.Counter.Value));
 					for (var i = 0; i < variables.Count; i++)
 						variables[i].Value = Convert.ToString(m_grid.Rows[i].Cells[1].Value);
 					for (var i = 0; i < counters.Count; i++)
@@ -63,7 +68,6 @@ namespace SimplePackingDesktop
 				project.SelectedBoxTara = (box.SelectedItem as CommonItemComboBoxItem)?.DataRow;
 				project.SelectedContainerTara = (pallet.SelectedItem as CommonItemComboBoxItem)?.DataRow;
 				m_stateSaver?.SaveState();
-				IsUpdated = true;
 				DialogResult = DialogResult.OK;
 			};
 			Controls.Add(m_grid);
