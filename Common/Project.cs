@@ -32,6 +32,7 @@ namespace Common
 		public List<Variable> BoxVariables { get; } = new List<Variable>();
 		public List<Variable> ContainterVariables { get; } = new List<Variable>();
 		public List<Variable> OperatorVariables { get; } = new List<Variable>();
+		public List<Variable> NomenclatureVariables { get; } = new List<Variable>();
 
 		public ProductCounterCollection RuntimeProductCounters { get; } = new ProductCounterCollection();
 
@@ -50,6 +51,7 @@ namespace Common
 				case "Box": return BoxVariables;
 				case "Container": return ContainterVariables;
 				case "Operator": return OperatorVariables;
+				case "Nomenclature": return NomenclatureVariables;
 				default: throw new InvalidDataException("Неизвестный уровень переменной: " + level);
 			}
 		}
@@ -75,7 +77,7 @@ namespace Common
 			foreach (var template in root.Element("Templates")?.Elements("Template") ?? Enumerable.Empty<XElement>())
 				Templates.Add(Template.FromXml(template, fontsService, ProjectSettings));
 
-			foreach (var level in new[] { "Portion", "Box", "Container", "Operator" })
+			foreach (var level in new[] { "Portion", "Box", "Container", "Operator", "Nomenclature" })
 				VariablesOf(level).Clear();
 			foreach (var variable in root.Element("Variables")?.Elements("Variable") ?? Enumerable.Empty<XElement>())
 			{
@@ -102,7 +104,7 @@ namespace Common
 					.Select(p => new XAttribute(p.Name, Convert.ToString(p.GetValue(ProjectSettings), CultureInfo.InvariantCulture)))),
 				new XElement("Data", XElement.Parse(data.ToString())),
 				new XElement("Templates", Templates.Select(t => t.ToXml())),
-				new XElement("Variables", new[] { "Portion", "Box", "Container", "Operator" }.SelectMany(level => VariablesOf(level).Select(v =>
+				new XElement("Variables", new[] { "Portion", "Box", "Container", "Operator", "Nomenclature" }.SelectMany(level => VariablesOf(level).Select(v =>
 					new XElement("Variable", new XAttribute("Level", level), new XAttribute("Name", v.Name),
 						new XAttribute("Value", v.Value ?? string.Empty), new XAttribute("Scope", v.Scope))))),
 				new XElement("Counters", RuntimeProductCounters.SelectMany(p => p.Value.Select(c =>

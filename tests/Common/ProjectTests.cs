@@ -34,8 +34,9 @@ namespace SimplePacking.Tests.Common
 			Assert.Equal(0.35m, again.DataSet.Tables["Containers"].Rows[1]["Weight"]);
 			Assert.True(again.ProjectSettings.BoxEnabled && again.ProjectSettings.ContainerEnabled && again.ProjectSettings.OperatorEnabled);
 			Assert.Equal(("Партия", "1", VariableScope.LaunchOnce), again.PortionVariables.Select(v => (v.Name, v.Value, v.Scope)).Single());
+			Assert.Equal(("Сорт", "высший", VariableScope.LaunchOnce), again.NomenclatureVariables.Select(v => (v.Name, v.Value, v.Scope)).Single());
 			Assert.Equal(0m, again.RuntimeProductCounters[1].Single(c => c.Name == Resolver.MarkingCounterName).Value);
-			Assert.Null(again.RuntimeProductCounters[2]);
+			Assert.Null(again.RuntimeProductCounters[3]);
 			Assert.Equal("CRPTGET()", again.Templates[0].LabelTemplate2024s[0].Items.OfType<BarcodeLabel>().Single().Formula);
 		}
 	}
