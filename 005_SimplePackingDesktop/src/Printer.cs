@@ -1,4 +1,5 @@
 using Common.Label;
+using Common.Labels.BarcodeLabels;
 
 using DevExpress.XtraDiagram;
 

@@ -71,7 +71,7 @@ namespace Common.Labels
 	}
 
 	/// <summary>
-	/// A barcode, drawn as its value in a frame.
+	/// A barcode: its value drawn as a DataMatrix.
 	/// </summary>
 	public class BarcodeLabel : LabelItem
 	{
@@ -80,10 +80,34 @@ namespace Common.Labels
 		/// </summary>
 		public string Value => GetDisplayText();
 
-		protected override void DrawContent(Graphics graphics, RectangleF bounds)
+		protected override void DrawContent(Graphics graphics, RectangleF bounds) => BarcodeLabels.DataMatrix.Draw(graphics, Value, bounds);
+	}
+}
+
+namespace Common.Labels.BarcodeLabels
+{
+	using System.Collections.Generic;
+	using ZXing;
+	using ZXing.Datamatrix;
+	using ZXing.Datamatrix.Encoder;
+
+	/// <summary>
+	/// Draws a value as a square DataMatrix, the symbology of marking codes, as large as its
+	/// bounds hold, from their top left corner.
+	/// </summary>
+	public static class DataMatrix
+	{
+		public static void Draw(Graphics graphics, string value, RectangleF bounds)
 		{
-			graphics.DrawRectangle(Pens.Black, bounds.X, bounds.Y, bounds.Width, bounds.Height);
-			base.DrawContent(graphics, bounds);
+			if (string.IsNullOrEmpty(value))
+				return;
+			var matrix = new DataMatrixWriter().encode(value, BarcodeFormat.DATA_MATRIX, 0, 0,
+				new Dictionary<EncodeHintType, object> { [EncodeHintType.DATA_MATRIX_SHAPE] = SymbolShapeHint.FORCE_SQUARE });
+			var module = Math.Min(bounds.Width / matrix.Width, bounds.Height / matrix.Height);
+			for (var y = 0; y < matrix.Height; y++)
+				for (var x = 0; x < matrix.Width; x++)
+					if (matrix[x, y])
+						graphics.FillRectangle(Brushes.Black, bounds.X + x * module, bounds.Y + y * module, module, module);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using Common;
@@ -24,6 +25,16 @@ namespace SimplePacking.Tests.Desktop
 			return task.Result;
 		}
 
+		/// <summary>
+		/// The DataMatrix on the PDF's page, read by Debian's dmtx-utils; empty while the PDF is
+		/// still being written.
+		/// </summary>
+		private static string ReadDataMatrix(string pdf)
+		{
+			using (var read = Process.Start(new ProcessStartInfo("bash", $"-c \"pdftoppm -r 300 -png -singlefile '{pdf}' | dmtxread -N1\"") { UseShellExecute = false, RedirectStandardOutput = true }))
+				return read.StandardOutput.ReadToEnd();
+		}
+
 		[Fact]
 		public void PrintsTheLabelOnThePrinterOfItsKindInDemoModeAndRepeatsIt() => UiThread.Run(() =>
 		{
@@ -41,7 +52,11 @@ namespace SimplePacking.Tests.Desktop
 				Assert.Contains("Вес нетто: 0.500 кг ДЕМО", label.Items.OfType<TextBoxLabel>().Select(i => Functions.Evaluate(i.Formula)));
 				Assert.Equal(685, printer.LastLabel.Width);
 				Assert.Contains(Enumerable.Range(0, printer.LastLabel.Width), x => printer.LastLabel.GetPixel(x, 30).GetBrightness() < 0.5f);
-				Assert.True(DesktopFixture.WaitFor(() => DesktopFixture.NewPdfs().Count == 1));
+				var pdfs = DesktopFixture.NewPdfs();
+				Assert.True(DesktopFixture.WaitFor(() => (pdfs = pdfs.Count == 0 ? DesktopFixture.NewPdfs() : pdfs).Count == 1));
+				var code = project.DataSet.Tables[Resolver.MarkingCodesTableName].AsEnumerable()
+					.Single(r => (int)r["IdProduct"] == 1 && (int)r["Number"] == project.RuntimeProductCounters[1].Single(c => c.Name == Resolver.MarkingCounterName).Value)["Code"];
+				Assert.True(DesktopFixture.WaitFor(() => ReadDataMatrix(pdfs[0]) == (string)code));
 
 				var repeat = printer.RepeatLast();
 				Assert.True(DesktopFixture.WaitFor(() => repeat.IsCompleted));
