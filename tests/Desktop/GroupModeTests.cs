@@ -51,6 +51,25 @@ namespace SimplePacking.Tests.Desktop
 		});
 	
 		[Fact]
+		public void WorkParametersReportAnUpdateOnlyWhenOneChanged() => UiThread.Run(() =>
+		{
+			DesktopFixture.PrepareProject();
+			var project = Utils.LoadProject(Settings.Instance.CurrentProject);
+			using (var form = new WorkTimeSettingsForm(project, null))
+			{
+				form.Show();
+				var ok = form.Controls.OfType<Button>().Single();
+				ok.PerformClick();
+				Assert.False(form.IsUpdated);
+
+				form.Controls.OfType<DataGridView>().Single().Rows[0].Cells[1].Value = "2";
+				ok.PerformClick();
+				Assert.True(form.IsUpdated);
+				Assert.Equal("2", project.PortionVariables[0].Value);
+			}
+		});
+
+		[Fact]
 		public void RefusesALabelCountThatIsNoMultipleOfTheServingsToTotal() => UiThread.Run(() =>
 		{
 			DesktopFixture.PrepareProject();

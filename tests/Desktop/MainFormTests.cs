@@ -30,5 +30,21 @@ namespace SimplePacking.Tests.Desktop
 				Assert.True(group.IsDisposed);
 			}
 		});
+
+		[Fact]
+		public void SettingsShowTheSavedPrintersAndSaveTheChosenScale() => UiThread.Run(() =>
+		{
+			DesktopFixture.PrepareProject();
+			using (var form = new SettingsForm())
+			{
+				form.Show();
+				var lists = form.Controls.OfType<TableLayoutPanel>().Single().Controls.OfType<ComboBox>().ToList();
+				Assert.True(DesktopFixture.WaitFor(() => lists[2].Items.Count > 0));
+				Assert.Equal(new[] { "LabelPrinter", "LabelPrinter", "LabelPrinter" }, lists.Skip(2).Take(3).Select(l => l.Text));
+
+				lists[0].SelectedItem = "Эмулятор весов";
+				Assert.Equal(Melvania.ScaleLib.ScalePlugins.Emulator.Scale.EmulatorId.ToString(), Settings.Instance.ScaleId);
+			}
+		});
 	}
 }

@@ -63,10 +63,17 @@ namespace SimplePacking.Tests.Desktop
 				Assert.True(DesktopFixture.WaitFor(() => DesktopFixture.NewPdfs().Count == 1));
 			}
 
+			// A refused print leaves the last label and its printer to repeat.
 			Settings.Instance.PrinterBoxId = "NoSuchPrinter";
 			using (var printer = NewPrinter(project))
+			{
+				Assert.Equal(string.Empty, Wait(printer.PrintAsync(label, 1)));
 				Assert.Equal("Принтер для этикетки «box» не выбран в настройках",
 					Wait(printer.PrintAsync(project.Templates[0].LabelTemplate2024s.First(l => l.IsBoxTemplate), 1)));
+				var repeat = printer.RepeatLast();
+				Assert.True(DesktopFixture.WaitFor(() => repeat.IsCompleted));
+				Assert.False(repeat.IsFaulted);
+			}
 		});
 	}
 }
