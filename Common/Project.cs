@@ -34,6 +34,13 @@ namespace Common
 		public List<Variable> OperatorVariables { get; } = new List<Variable>();
 		public List<Variable> NomenclatureVariables { get; } = new List<Variable>();
 
+		private static readonly string[] Levels = { "Portion", "Box", "Container", "Operator", "Nomenclature" };
+
+		/// <summary>
+		/// The variables of every level, level by level.
+		/// </summary>
+		public IEnumerable<Variable> Variables => Levels.SelectMany(VariablesOf);
+
 		public ProductCounterCollection RuntimeProductCounters { get; } = new ProductCounterCollection();
 
 		public DataRow SelectedProduct { get; set; }
@@ -77,7 +84,7 @@ namespace Common
 			foreach (var template in root.Element("Templates")?.Elements("Template") ?? Enumerable.Empty<XElement>())
 				Templates.Add(Template.FromXml(template, fontsService, ProjectSettings));
 
-			foreach (var level in new[] { "Portion", "Box", "Container", "Operator", "Nomenclature" })
+			foreach (var level in Levels)
 				VariablesOf(level).Clear();
 			foreach (var variable in root.Element("Variables")?.Elements("Variable") ?? Enumerable.Empty<XElement>())
 			{
@@ -104,7 +111,7 @@ namespace Common
 					.Select(p => new XAttribute(p.Name, Convert.ToString(p.GetValue(ProjectSettings), CultureInfo.InvariantCulture)))),
 				new XElement("Data", XElement.Parse(data.ToString())),
 				new XElement("Templates", Templates.Select(t => t.ToXml())),
-				new XElement("Variables", new[] { "Portion", "Box", "Container", "Operator", "Nomenclature" }.SelectMany(level => VariablesOf(level).Select(v =>
+				new XElement("Variables", Levels.SelectMany(level => VariablesOf(level).Select(v =>
 					new XElement("Variable", new XAttribute("Level", level), new XAttribute("Name", v.Name),
 						new XAttribute("Value", v.Value ?? string.Empty), new XAttribute("Scope", v.Scope))))),
 				new XElement("Counters", RuntimeProductCounters.SelectMany(p => p.Value.Select(c =>

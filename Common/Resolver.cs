@@ -46,8 +46,7 @@ namespace Common
 
 		public string GetVariable(string name)
 		{
-			var variable = m_project.PortionVariables.Concat(m_project.BoxVariables).Concat(m_project.ContainterVariables)
-				.Concat(m_project.OperatorVariables).Concat(m_project.NomenclatureVariables).FirstOrDefault(v => v.Name == name);
+			var variable = m_project.Variables.FirstOrDefault(v => v.Name == name);
 			return variable?.Value ?? throw new ArgumentException($"нет переменной {name}");
 		}
 

@@ -36,7 +36,7 @@ namespace SimplePackingDesktop
 			m_grid.Columns.Add("Name", "Параметр");
 			m_grid.Columns.Add("Value", "Значение");
 			m_grid.Columns[0].ReadOnly = true;
-			var variables = project.PortionVariables.Concat(project.BoxVariables).Concat(project.ContainterVariables).Concat(project.OperatorVariables).Concat(project.NomenclatureVariables).ToList();
+			var variables = project.Variables.ToList();
 			foreach (var variable in variables)
 				m_grid.Rows.Add(variable.Name, variable.Value);
 			var products = project.DataSet.Tables["Products"].AsEnumerable().ToDictionary(r => (int)r["Id"], r => (string)r["Name"]);
