@@ -7,7 +7,8 @@ namespace SimplePacking.Tests.Scale
 {
 	/// <summary>
 	/// A serial port's stream with a device behind it: each write is answered by the responder,
-	/// and a read waits up to ReadTimeout for the answer, as the port does.
+	/// and a read waits up to ReadTimeout for the answer, as the port does; once Ended, a read
+	/// with no answer finds the stream's end.
 	/// </summary>
 	internal class DeviceStream : Stream
 	{
@@ -33,6 +34,8 @@ namespace SimplePacking.Tests.Scale
 		{
 			lock (m_input)
 			{
+				if (m_input.Count == 0 && Ended)
+					return 0;
 				if (m_input.Count == 0 && !Monitor.Wait(m_input, ReadTimeout))
 					throw new TimeoutException();
 				var n = 0;
@@ -48,6 +51,7 @@ namespace SimplePacking.Tests.Scale
 			Answer(m_responder?.Invoke(request));
 		}
 
+		public bool Ended { get; set; }
 		public override int ReadTimeout { get; set; } = 200;
 		public override int WriteTimeout { get; set; } = 200;
 		public override bool CanTimeout => true;

@@ -50,13 +50,15 @@ namespace SimplePacking.Tests.Scale
 		}
 
 		[Fact]
-		public void ShtrihPrintReadsTheWeightReplyAndRefusesAnotherCode()
+		public void ShtrihPrintReadsTheWeightReplyAndRefusesAnotherCodeAndASilentScale()
 		{
 			foreach (var (code, expected) in new[] { ((byte)0x3A, 1.5m), ((byte)0x3B, (decimal?)null) })
 			{
 				var scale = new Melvania.ScaleLib.ScalePlugins.ShtrihPrint.Scale();
+				var answering = true;
 				scale.SetStream(new DeviceStream(request =>
-					request[0] == 0x05 ? new byte[] { 0x15 }
+					!answering ? null
+					: request[0] == 0x05 ? new byte[] { 0x15 }
 					: request.Length == 8 ? new byte[] { 0x06, 0x02, 0x08, code, 0x00, 0x10, 0xDC, 0x05, 0, 0, 0, 0 }
 					: null));
 				try
@@ -67,6 +69,10 @@ namespace SimplePacking.Tests.Scale
 					{
 						Assert.Equal(StableState.Stable, weight.StableState);
 						Assert.Equal(WeightUnit.kg, weight.WeightUnit);
+						// A scale that stops answering has no weight.
+						answering = false;
+						Thread.Sleep(3000);
+						Assert.Null(scale.GetWeightInfo());
 					}
 				}
 				finally { scale.SetStream(null); }
@@ -83,6 +89,13 @@ namespace SimplePacking.Tests.Scale
 			Assert.Equal(-12.345m, weight.Weight);
 			Assert.Equal(StableState.Stable, weight.StableState);
 			Assert.Equal(WeightUnit.kg, weight.WeightUnit);
+
+			// A connection that ends after its reply.
+			scale = new Melvania.ScaleLib.ScalePlugins.Tenso_M.Scale();
+			scale.SetStream(new DeviceStream(request => new byte[] { 0xFF, 0x01, 0xC2, 0x45, 0x23, 0x01, 0x8B }) { Ended = true });
+			weight = WaitForWeight(scale);
+			scale.SetStream(null);
+			Assert.Equal(-12.345m, weight?.Weight);
 
 			scale = new Melvania.ScaleLib.ScalePlugins.Tenso_M.Scale();
 			scale.SetStream(new DeviceStream(request => new byte[] { 0x00, 0x01, 0xC2, 0x45, 0x23, 0x01, 0x03 }));

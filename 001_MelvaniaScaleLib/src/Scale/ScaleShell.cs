@@ -77,7 +77,8 @@ namespace Melvania.ScaleLib.Scale
 
 		public void Start()
 		{
-			m_iscale = ScaleEnumerator.GetScaleById(ScaleId);
+			// An id that is no GUID or names no known scale cannot start, whatever the port.
+			m_iscale = (Guid.TryParse(ScaleId, out var id) ? ScaleEnumerator.GetScaleById(id) : null) ?? throw new ScaleException($"Unknown scale {ScaleId}");
 			// The emulator needs no serial port, and the thread starts without a stream.
 			if (ScalePlugins.Emulator.Scale.EmulatorId == m_iscale.Id)
 			{

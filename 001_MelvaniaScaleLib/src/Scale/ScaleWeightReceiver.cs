@@ -118,9 +118,11 @@ namespace Melvania.ScaleLib.Scale
 				catch (Exception e)
 				{
 
-					--tries;
+					// An unknown scale is not tried again.
+					tries = e is ScaleException ? 0 : tries - 1;
 
 					m_scaleControl.WeightChanged -= ScaleControlOnWeightChanged;
+					m_scaleControl.Dispose();
 					m_scaleControl = null;
 					Logger.Trace($"Can't start scale {ScaleId} on {ScalePort}. {Logger.FormatException(e, false)}, tries left {tries}");
 					Thread.Sleep(200); // Sleep 200

@@ -141,11 +141,21 @@ namespace Melvania.ScaleLib.ScalePlugins.ShtrihPrint
 				}
 				catch (TimeoutException)
 				{
+					lock (m_sync)
+					{
+						m_weightInfo = null;
+					}
 					Logger.Trace("Timeout reading data");
 				}
 				catch (Exception exception)
 				{
+					lock (m_sync)
+					{
+						m_weightInfo = null;
+					}
 					Logger.Trace("Exception while reading data. " + exception.GetType().Name + " - " + exception.Message);
+					// A port that fails at once is tried again after a read timeout's time.
+					Thread.Sleep(1000);
 				}
 			}
 

@@ -22,12 +22,10 @@ namespace Melvania.ScaleLib.ScalePlugins.Tenso_M
 
 		public WeightInfo GetWeightInfo()
 		{
-			// Read without m_sync, unlike the other plugins.
-			if (m_weightInfo == null)
+			lock (m_sync)
 			{
-				return null;
+				return (WeightInfo)m_weightInfo?.Clone();
 			}
-			return (WeightInfo)m_weightInfo.Clone();
 		}
 
 		public void SetStream(Stream stream)
@@ -38,7 +36,9 @@ namespace Melvania.ScaleLib.ScalePlugins.Tenso_M
 				m_source.Dispose();
 				try
 				{
-					if (m_thread.IsAlive)
+					// Waits up to 5 s for the loop to notice m_terminating and the disposed stream
+					// before aborting it, so it never goes on with the next stream.
+					if (! m_thread.Join(5000))
 					{
 						m_thread.Abort();
 					}
@@ -57,8 +57,8 @@ namespace Melvania.ScaleLib.ScalePlugins.Tenso_M
 			if (stream != null)
 			{
 				m_source = stream;
-				// The receive loop below ends only on TimeoutException, so every reply is closed
-				// by this 200 ms timeout.
+				// The receive loop below ends on TimeoutException or at the end of the stream, so
+				// every reply is closed by this 200 ms timeout.
 				m_source.ReadTimeout = 200;
 				m_thread = new Thread(ThreadProc);
 				m_terminating = false;
@@ -70,8 +70,7 @@ namespace Melvania.ScaleLib.ScalePlugins.Tenso_M
 		private void ThreadProc()
 		{
 			Logger.Trace($"{GetFriendlyName()} plugin. Thread started");
-			// A single instance is reused and published, so snapshots depend on GetWeightInfo
-			// cloning it.
+			// A single instance is reused, so a copy of it is published.
 			var result = new WeightInfo();
 			while (! m_terminating)
 			{
@@ -91,6 +90,8 @@ namespace Melvania.ScaleLib.ScalePlugins.Tenso_M
 						{
 							m_weightInfo = null;
 						}
+						// A port that fails at once is tried again after a read timeout's time.
+						Thread.Sleep(200);
 						continue;
 					}
 					try
@@ -120,6 +121,11 @@ namespace Melvania.ScaleLib.ScalePlugins.Tenso_M
 							try
 							{
 								inData = m_source.ReadByte();
+								// The end of the stream also ends the reply.
+								if (inData == -1)
+								{
+									break;
+								}
 								list.Add((byte)inData);
 							}
 							catch (TimeoutException)
@@ -180,7 +186,7 @@ namespace Melvania.ScaleLib.ScalePlugins.Tenso_M
 						result.WeightUnit = WeightUnit.kg;
 						lock (m_sync)
 						{
-							m_weightInfo = result;
+							m_weightInfo = (WeightInfo)result.Clone();
 						}
 					}
 					catch (TimeoutException exp)
