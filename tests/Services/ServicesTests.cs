@@ -74,6 +74,8 @@ namespace SimplePacking.Tests.Services
 			Assert.Equal(("42", "ключ"), (got.ClientId, got.ApiKey));
 			Assert.DoesNotContain("ключ", File.ReadAllText(Path.Combine(m_dir, nameof(OzonCreds))));
 			Assert.True((await credentials.GetCredentialsAsync<WildberriesCreds>(m_ct)).HasError<CredsNotFoundError>());
+			File.WriteAllText(Path.Combine(m_dir, nameof(OzonCreds)), "испорчено");
+			Assert.True((await credentials.GetCredentialsAsync<OzonCreds>(m_ct)).IsFailed);
 
 			var encryption = Get<IEncryptionService>();
 			Assert.True(encryption.Decrypt(Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"Token\":\"t\"}"))).IsFailed);

@@ -39,8 +39,9 @@ namespace SimplePacking.Model.Common.Services.Credentials
 
             var encStr = Encoding.UTF8.GetString(fileRes.Value);
             var decRes = _encryptionService.Decrypt(encStr);
+            if (decRes.IsFailed)
+                return Result.Fail(decRes.Errors);
 
-            // Reads decRes.Value without checking for failure.
             var creds = JsonConvert.DeserializeObject<T>(decRes.Value);
 
             // JSON "null" deserializes to null and is treated as absent credentials.
