@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Common;
 using SimplePackingDesktop;
@@ -16,6 +17,9 @@ namespace SimplePacking.Tests.Desktop
 			DesktopFixture.Field<DevExpress.XtraEditors.SimpleButton>(control, "simpleButtonPlayPause").PerformClick();
 		}
 
+		private static bool JobDone(GroupModeControl control, int seconds) =>
+			DesktopFixture.WaitFor(() => DesktopFixture.Field<int>(control, "m_needToPrintLabels") == 0 && DesktopFixture.Field<CurrentState>(control, "m_state") == CurrentState.Initial, seconds);
+
 		[Fact]
 		public void PrintsLabelsClosingBoxesAndAPalletAndJournalsThem() => UiThread.Run(() =>
 		{
@@ -30,7 +34,10 @@ namespace SimplePacking.Tests.Desktop
 					Assert.Equal(2m, DesktopFixture.Field<NumericUpDown>(control, "numericUpDown_NumberOfBoxesToTotal").Value);
 
 					Print(control, 4);
-					DesktopFixture.WaitFor(() => DesktopFixture.Field<int>(control, "m_needToPrintLabels") == 0 && DesktopFixture.Field<CurrentState>(control, "m_state") == CurrentState.Initial, 120);
+					// Paused and resumed while the first label prints.
+					DesktopFixture.Field<DevExpress.XtraEditors.SimpleButton>(control, "simpleButtonPlayPause").PerformClick();
+					DesktopFixture.Field<DevExpress.XtraEditors.SimpleButton>(control, "simpleButtonPlayPause").PerformClick();
+					JobDone(control, 120);
 					var registrator = DesktopFixture.Field<Registrator>(control, "m_registrator");
 					Assert.Equal(0, registrator.PortionCount + registrator.BoxCount);
 					Assert.Equal(new[] { "Лицензия не найдена! Продолжить в демо-режиме?", "Переменные", "Закрыть ящик?", "Переменные", "Закрыть ящик?", "Переменные", "Закрыть палету?", "Переменные" }, DesktopFixture.Dialogs);
@@ -85,6 +92,50 @@ namespace SimplePacking.Tests.Desktop
 		});
 
 		[Fact]
+		public void WithoutATemplateOrAPalletLimitTheJobStopsOrClosesNoPallet() => UiThread.Run(() =>
+		{
+			DesktopFixture.PrepareProject();
+			using (var form = new Form())
+			{
+				var control = DesktopFixture.ShowMode<GroupModeControl>(form);
+				Program.Project.SelectedProduct["SPBoxCountField"] = 0;
+				DesktopFixture.Field<NumericUpDown>(control, "numericUpDown_NumberOfBoxesToTotal").Value = 0;
+				var templates = DesktopFixture.Field<ComboBox>(control, "cbTemplates");
+				var template = templates.SelectedItem;
+				templates.Items.Clear();
+				Print(control, 2);
+				Assert.Equal("У выбранного типа номенклатуры нет привязанных шаблонов этикетки!", DesktopFixture.Dialogs.Last());
+				Assert.Equal(CurrentState.Errored, DesktopFixture.Field<CurrentState>(control, "m_state"));
+
+				templates.Items.Add(template);
+				templates.SelectedIndex = 0;
+				DesktopFixture.Field<DevExpress.XtraEditors.SimpleButton>(control, "simpleButtonPlayPause").PerformClick();
+				Assert.True(JobDone(control, 60));
+				Assert.Equal(1, DesktopFixture.Field<Registrator>(control, "m_registrator").BoxCount);
+				Assert.DoesNotContain("Закрыть палету?", DesktopFixture.Dialogs);
+				control.Deinitialize();
+			}
+			var pdfs = 0;
+			Assert.True(DesktopFixture.WaitFor(() => (pdfs += DesktopFixture.NewPdfs().Count) >= 3, 60));
+		});
+
+		[Fact]
+		public void LeavingTheModeWhileALabelPrintsJournalsThatLabel() => UiThread.Run(() =>
+		{
+			DesktopFixture.PrepareProject();
+			File.Delete(Settings.Instance.MagazinFileName);
+			using (var form = new Form())
+			{
+				var control = DesktopFixture.ShowMode<GroupModeControl>(form);
+				Print(control, 4);
+				control.Deinitialize();
+				Assert.Equal(CurrentState.Paused, DesktopFixture.Field<CurrentState>(control, "m_state"));
+			}
+			Assert.Equal(1, File.ReadAllLines(Settings.Instance.MagazinFileName).Count(l => l.Contains(nameof(JournalRecordStatus.Printed))));
+			Assert.True(DesktopFixture.WaitFor(() => DesktopFixture.NewPdfs().Count == 1, 60));
+		});
+
+		[Fact]
 		public void ScannedCodesSelectTheProductAndItsTemplateAndRefuseOthers() => UiThread.Run(() =>
 		{
 			DesktopFixture.PrepareProject();
@@ -93,8 +144,12 @@ namespace SimplePacking.Tests.Desktop
 				var control = DesktopFixture.ShowMode<GroupModeControl>(form);
 				var products = DesktopFixture.Field<ComboBox>(control, "cbProducts");
 				var templates = DesktopFixture.Field<ComboBox>(control, "cbTemplates");
+				// Another product scanned while a job is paused ends that job.
+				typeof(GroupModeControl).GetField("m_state", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(control, CurrentState.Paused);
 
 				DesktopFixture.Call(control, "Scanner_OnReadBarcode", "4600000000035");
+				Assert.Equal("Печать не завершена!\r\nСменить номенклатуру?", DesktopFixture.Dialogs.Last());
+				Assert.Equal(CurrentState.Initial, DesktopFixture.Field<CurrentState>(control, "m_state"));
 				Assert.Equal("Треска, филе", products.Text);
 				Assert.Equal("Рыбный", templates.Text);
 				Assert.Equal(3, (int)Program.Project.SelectedProduct["Id"]);

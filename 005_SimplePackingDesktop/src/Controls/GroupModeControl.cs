@@ -56,6 +56,7 @@ namespace SimplePackingDesktop.Controls
 		private int m_needToPrintLabels;
 		private USBScanner usbScanner;
 		private PLUKeyboardControl pluKeyboardControl;
+		private Task m_printingTask = Task.CompletedTask;
 
 
         #endregion
@@ -72,6 +73,19 @@ namespace SimplePackingDesktop.Controls
 		/// </summary>
 		public void Deinitialize()
 		{
+			// Switching to Paused makes a running print loop exit after the label in progress. It
+			// is waited for, pumping messages, so that it never goes on with what is released below.
+			if (m_state == CurrentState.Printing)
+			{
+				m_state = CurrentState.Paused;
+				this.UpdateLabels();
+			}
+			while (!m_printingTask.IsCompleted)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(10);
+			}
+
 			// Сбрасываем регистратор и резолвер на случай их использования другими пользователями
 			this.m_registrator = null;
 			this.m_resolver = null;
@@ -84,13 +98,6 @@ namespace SimplePackingDesktop.Controls
 				this.scanner.OnReadBarcode -= Scanner_OnReadBarcode;
 				this.scanner.Dispose();
                 ServiceLocator.Logger.Info("Scanner stop");
-			}
-
-			// Switching to Paused makes a running print loop exit after the label in progress.
-			if (m_state == CurrentState.Printing)
-			{
-				m_state = CurrentState.Paused;
-				this.UpdateLabels();
 			}
 
 			if (this.pluKeyboardControl != null)
@@ -151,7 +158,9 @@ namespace SimplePackingDesktop.Controls
 			}
 
 			// Selecting the type rebuilds cbProducts and selects its first item, which overwrites
-			// SelectedProduct. The scanned product is therefore set again and reselected below.
+			// SelectedProduct. The scanned product is therefore set again and reselected below,
+			// and compared with the product selected before.
+			DataRow previousProduct = m_project.SelectedProduct;
 			int productTypeId = (int)selectedProduct["IdProductType"];
 			CommonItemComboBoxItem cicbi = this.m_productTypes.FirstOrDefault(x => x.Id == productTypeId);
 			if (cicbi != null)
@@ -170,7 +179,7 @@ namespace SimplePackingDesktop.Controls
 			if (product != null)
 				this.ProductsComboBoxSelectItem(product);
 
-			if (selectedProduct != null && m_project.SelectedProduct != selectedProduct)
+			if (selectedProduct != null && previousProduct != selectedProduct)
 			{
 				if (m_state == CurrentState.Printing)
 				{
@@ -551,6 +560,11 @@ namespace SimplePackingDesktop.Controls
 				}
 			}
 
+			// A job reset while a label of the one before was printing starts once that label is
+			// done, and that loop has ended.
+			if (m_state == CurrentState.Initial)
+				await m_printingTask;
+
 			switch (m_state)
 			{
 				case CurrentState.Initial:
@@ -575,12 +589,26 @@ namespace SimplePackingDesktop.Controls
 
 			UpdateLabels();
 
-			// A press that pauses only flips m_state. The loop already running sees it and exits,
+			// A press that pauses only flips m_state. The loop already running sees it and exits
+			// after the label in progress; a press that resumes before then lets that loop go on,
 			// so no second loop is started.
-			if (m_state == CurrentState.Printing)
+			if (m_state == CurrentState.Printing && m_printingTask.IsCompleted)
 			{
-				PrintingThreadParameters pars = MakePrintingThreadParameters();
-				await PrintingThreadAsync(pars);
+				PrintingThreadParameters pars;
+				try
+				{
+					pars = MakePrintingThreadParameters();
+				}
+				catch (ConstraintException ex)
+				{
+					// Without a label to print the job stops as a failed label stops it.
+					ServiceLocator.Logger.Error(ex);
+					m_state = CurrentState.Errored;
+					this.UpdateLabels();
+					XtraMessageBox.Show(ex.Message, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+					return;
+				}
+				await (m_printingTask = PrintingThreadAsync(pars));
 			}
 		}
 
@@ -836,14 +864,14 @@ namespace SimplePackingDesktop.Controls
 			if (m_project.DataSet.Tables["Products"].Columns.Contains("SPBoxCountField"))
 			{   // Для номенклатуры задано "число ящиков до итога"
 				// Same precedence as for portions: a nonzero manual value that differs from
-				// SPBoxCountField replaces it.
+				// SPBoxCountField replaces it. A zero limit never closes a pallet.
 				decimal maxBoxCount = (int)m_project.SelectedProduct["SPBoxCountField"];
 				if (this.numericUpDown_NumberOfBoxesToTotal.Value > 0 && this.numericUpDown_NumberOfBoxesToTotal.Value != maxBoxCount)
 				{   // Если значение по умолчанию не 0 и не совпадает с тем что записано в свойствах номеклатуры, то берем то что задано вручную
 					maxBoxCount = this.numericUpDown_NumberOfBoxesToTotal.Value;
 				}
 
-				if (this.m_registrator.BoxCount >= maxBoxCount)
+				if (maxBoxCount > 0 && this.m_registrator.BoxCount >= maxBoxCount)
 				{
 					await ClosePalletCommandAsync(skipDialog);
 				}
