@@ -73,7 +73,9 @@ namespace SimplePackingDesktop
 
         public void CacheLabelTemplate(LabelTemplate2024 labelTemplate)
         {
-            // Caching the same template again replaces the stored control.
+            // Caching the same template again replaces the stored control, which is disposed.
+            if (_cachedControls.TryGetValue(labelTemplate, out var cached))
+                cached.Dispose();
             _cachedControls[labelTemplate] = CreateDiagramControl(labelTemplate);
         }
 

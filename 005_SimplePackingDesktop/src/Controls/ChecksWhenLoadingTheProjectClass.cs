@@ -8,11 +8,12 @@ namespace SimplePackingDesktop.Controls
     {
         public static bool Check()
         { 
-        if (File.Exists(Settings.Instance.LogFileName))
+        // The log is deleted only once both questions are answered Yes.
+        bool deleteLog = File.Exists(Settings.Instance.LogFileName);
+        if (deleteLog)
         {
             if (MessageBox.Show("Предыдущий лог будет потерян! Продолжить?", "Настройки", MessageBoxButtons.YesNo,
                 MessageBoxIcon.Question) == DialogResult.No) return false;
-            File.Delete(Settings.Instance.LogFileName);
         }
 
         //запрашиваем окно со счетчиком состояния
@@ -30,6 +31,8 @@ namespace SimplePackingDesktop.Controls
                     MessageBoxIcon.Question) == DialogResult.No) return false;
             File.Delete(Settings.Instance.MagazinFileName);
         }
+        if (deleteLog)
+            File.Delete(Settings.Instance.LogFileName);
 
         return true;
         }

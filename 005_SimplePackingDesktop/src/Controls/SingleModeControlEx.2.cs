@@ -87,8 +87,10 @@ namespace SimplePackingDesktop.Controls
         private void cbProducts_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Cleared before the label is recomputed, so a portion tare set for the previous
-            // product, including one read from the scale, is not carried over to the new product.
+            // product, including one read from the scale, is not carried over to the new product,
+            // and the next click on the tare reads the scale again.
             m_project.SelectedPortionTara = null;
+            m_isTareFromScale = false;
             m_project.SelectedProduct = ((CommonItemComboBoxItem)cbProducts.SelectedItem).DataRow;
             UpdateTaraLabel();
             UpdateNomenclatureVariables();

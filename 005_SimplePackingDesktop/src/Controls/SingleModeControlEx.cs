@@ -386,6 +386,8 @@ namespace SimplePackingDesktop.Controls
 				lcTare.Text = "---";
 				if (!Settings.Instance.IsWithoutScale)
 				{
+					// Unsubscribed first, so that a repeated call does not feed each reading twice.
+					ScaleWeightReceiver.WeightChanged -= ScaleWeightReceiver_WeightChanged;
 					ScaleWeightReceiver.WeightChanged += ScaleWeightReceiver_WeightChanged;
 					ScaleWeightReceiver.ScaleId = Settings.Instance.ScaleId;
 					ScaleWeightReceiver.ScalePort = Settings.Instance.ScalePort;
