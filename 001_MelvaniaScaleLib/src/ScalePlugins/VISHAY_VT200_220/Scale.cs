@@ -38,11 +38,12 @@ namespace Melvania.ScaleLib.ScalePlugins.VISHAY_VT200_220
 			{
 				m_terminating = true;
 
-				// Disposing the reader unblocks a pending ReadLine before the thread is aborted.
+				// Disposing the reader unblocks a pending ReadLine, which ends the thread; it is waited
+				// for up to 5 s before it is aborted, so it never goes on with the next stream.
 				m_source.Dispose();
 				try
 				{
-					if (m_thread.IsAlive)
+					if (! m_thread.Join(5000))
 						m_thread.Abort();
 				}
 				catch (Exception) { }
