@@ -117,6 +117,20 @@ namespace SimplePacking.Tests.Desktop
 		});
 
 		[Fact]
+		public void LeavingTheModeWhileALabelPrintsJournalsThatLabel() => UiThread.Run(() =>
+		{
+			using (var form = new Form())
+			{
+				var control = Start(form);
+				System.IO.File.Delete(Settings.Instance.MagazinFileName);
+				DesktopFixture.Field<SimpleButton>(control, "sbttnPortion").PerformClick();
+				Stop(control);
+			}
+			Assert.Single(System.IO.File.ReadAllLines(Settings.Instance.MagazinFileName), l => l.Contains(nameof(JournalRecordStatus.Printed)));
+			Assert.True(Pdfs(1));
+		});
+
+		[Fact]
 		public void BoxIsRefusedWhileEmptyAndPrintsItsLabelAfterAPortion() => UiThread.Run(() =>
 		{
 			using (var form = new Form())

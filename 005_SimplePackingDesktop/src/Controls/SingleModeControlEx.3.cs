@@ -43,6 +43,13 @@ namespace SimplePackingDesktop.Controls
 			var stop = Task.Run(ScaleWeightReceiver.Stop);
 			while (!stop.Wait(10))
 				Application.DoEvents();
+			// A command that prints is waited for too, so that its label is registered and
+			// journalled before the printer and the journal are released.
+			while (m_isRunningCommand)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(10);
+			}
 			SystemEvents.SessionSwitch -= SystemEvents_SessionSwitch;
 			if (m_weightProcessor != null)
 				m_weightProcessor.PrintRequested -= WeightProcessor_PrintRequested;
