@@ -14,8 +14,11 @@ namespace SimplePacking.Tests.Desktop
 		private static void Print(GroupModeControl control, int labels)
 		{
 			DesktopFixture.Field<NumericUpDown>(control, "nudValue").Value = labels;
-			DesktopFixture.Field<DevExpress.XtraEditors.SimpleButton>(control, "simpleButtonPlayPause").PerformClick();
+			Play(control);
 		}
+
+		private static void Play(GroupModeControl control) =>
+			DesktopFixture.Field<DevExpress.XtraEditors.SimpleButton>(control, "simpleButtonPlayPause").PerformClick();
 
 		private static bool JobDone(GroupModeControl control, int seconds) =>
 			DesktopFixture.WaitFor(() => DesktopFixture.Field<int>(control, "m_needToPrintLabels") == 0 && DesktopFixture.Field<CurrentState>(control, "m_state") == CurrentState.Initial, seconds);
@@ -35,8 +38,8 @@ namespace SimplePacking.Tests.Desktop
 
 					Print(control, 4);
 					// Paused and resumed while the first label prints.
-					DesktopFixture.Field<DevExpress.XtraEditors.SimpleButton>(control, "simpleButtonPlayPause").PerformClick();
-					DesktopFixture.Field<DevExpress.XtraEditors.SimpleButton>(control, "simpleButtonPlayPause").PerformClick();
+					Play(control);
+					Play(control);
 					JobDone(control, 120);
 					var registrator = DesktopFixture.Field<Registrator>(control, "m_registrator");
 					Assert.Equal(0, registrator.PortionCount + registrator.BoxCount);
@@ -109,7 +112,7 @@ namespace SimplePacking.Tests.Desktop
 
 				templates.Items.Add(template);
 				templates.SelectedIndex = 0;
-				DesktopFixture.Field<DevExpress.XtraEditors.SimpleButton>(control, "simpleButtonPlayPause").PerformClick();
+				Play(control);
 				Assert.True(JobDone(control, 60));
 				Assert.Equal(1, DesktopFixture.Field<Registrator>(control, "m_registrator").BoxCount);
 				Assert.DoesNotContain("Закрыть палету?", DesktopFixture.Dialogs);
