@@ -2,8 +2,8 @@
 # Builds and starts the operator's program; inside a virtual display where there is none.
 set -euo pipefail
 cd "$(dirname "$0")"
-dotnet build 005_SimplePackingDesktop -c Release -nologo -v q
-exe=005_SimplePackingDesktop/bin/Release/net48/SimplePackingDesktop.exe
+dotnet build SimplePackingDesktop -c Release -nologo -v q
+exe=SimplePackingDesktop/bin/Release/net48/SimplePackingDesktop.exe
 if [ -n "${DISPLAY:-}" ]; then
   MONO_IOMAP=all exec mono "$exe"
 else
