@@ -263,7 +263,7 @@ namespace BSLabelDesigner
             SelectionActions.ExecuteWithSelectionRestore(m_diagramControl,
                 transaction =>
                 {
-                    DiagramControlRotationActions.RotateItems(m_diagramControl, (System.Collections.Generic.IEnumerable<DevExpress.Diagram.Core.IDiagramItem>)m_diagramControl.Items, -angle, default(DevExpress.Diagram.Core.ItemsActionSource), ptCenter);
+                    DiagramControlRotationActions.RotateItems(m_diagramControl, m_diagramControl.Items, -angle, default(DevExpress.Diagram.Core.ItemsActionSource), ptCenter);
                 });
 
             // Only quarter turns change orientation, so 0° and ±180° leave width and height as

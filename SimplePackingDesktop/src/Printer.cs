@@ -91,7 +91,6 @@ namespace SimplePackingDesktop
             if (!_cachedControls.ContainsKey(labelTemplate))
                 CacheLabelTemplate(labelTemplate);
 
-            using var labelsStream = new MemoryStream();
             using (var serviceScope = ServiceLocator.ServiceProvider.CreateScope())
             {
                 var printerService = serviceScope.ServiceProvider.GetRequiredService<IPrinterServiceManager>();
@@ -142,10 +141,10 @@ namespace SimplePackingDesktop
         {
             var diagramControl = new DiagramControl();
             diagramControl.CustomDrawBackground += DiagramControl_CustomDrawBackground;
-            diagramControl.OptionsView.PageSize = new SizeF((float)labelTemplate.Width, (float)labelTemplate.Height);
+            diagramControl.OptionsView.PageSize = new SizeF(labelTemplate.Width, labelTemplate.Height);
             diagramControl.OptionsView.MeasureUnit = DevExpress.Diagram.Core.MeasureUnits.Millimeters;
             diagramControl.OptionsExport.PrintExportMode = DevExpress.Diagram.Core.PrintExportMode.Content;
-            diagramControl.OptionsExport.ExportDPI = (float)m_currentPrinter.DPI;
+            diagramControl.OptionsExport.ExportDPI = m_currentPrinter.DPI;
 
             // Only items that implement IZindex and are DiagramItem are added, lowest ZIndex first
             // so higher ones are drawn on top; equal values keep template order.
