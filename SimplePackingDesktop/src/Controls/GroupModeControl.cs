@@ -162,10 +162,10 @@ namespace SimplePackingDesktop.Controls
 			// and compared with the product selected before.
 			DataRow previousProduct = m_project.SelectedProduct;
 			int productTypeId = (int)selectedProduct["IdProductType"];
-			CommonItemComboBoxItem cicbi = this.m_productTypes.FirstOrDefault(x => x.Id == productTypeId);
-			if (cicbi != null)
+			CommonItemComboBoxItem productType = this.m_productTypes.FirstOrDefault(x => x.Id == productTypeId);
+			if (productType != null)
 			{
-				Action cs = () => cbProductTypes.SelectedItem = cicbi;
+				Action cs = () => cbProductTypes.SelectedItem = productType;
 
 				if (this.cbProducts.InvokeRequired)
 					this.cbProducts.Invoke(cs);
@@ -476,10 +476,10 @@ namespace SimplePackingDesktop.Controls
 		private void PluKeyboardControl_ProductChangeEvent(DataRow productDataRow)
 		{
 			int productTypeId = (int)productDataRow["IdProductType"];
-			CommonItemComboBoxItem cicbi = m_productTypes.FirstOrDefault(x => x.Id == productTypeId);
-			if (cicbi != null)
+			CommonItemComboBoxItem productType = m_productTypes.FirstOrDefault(x => x.Id == productTypeId);
+			if (productType != null)
 			{
-				cbProductTypes.SelectedItem = cicbi;
+				cbProductTypes.SelectedItem = productType;
 			}
 
 			m_project.SelectedProduct = productDataRow;
@@ -702,7 +702,7 @@ namespace SimplePackingDesktop.Controls
 										GTIN = gtin,
 										DateTime = DateTime.Now,
 										Code = code,
-										IsWeight = code.Contains("\u001D3103") ? true : false,
+										IsWeight = code.Contains("\u001D3103"),
 										SequenceNumber = (int)count,
 									};
 									Program.HonestSign.MarkingLogRecordCollection.Add(mlr);

@@ -411,12 +411,12 @@ namespace SimplePackingDesktop.Controls
 				UpdateLabels();
 				SystemEvents.SessionSwitch += SystemEvents_SessionSwitch;
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				// Any failure during setup is logged and shown. Controls enabled before the
 				// failure stay enabled.
-				ServiceLocator.Logger.Error(ex2);
-				XtraMessageBox.Show(ex2.Message, "Маркировка", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				ServiceLocator.Logger.Error(ex);
+				XtraMessageBox.Show(ex.Message, "Маркировка", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
 		}
 
